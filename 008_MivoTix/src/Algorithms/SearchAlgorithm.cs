@@ -1,0 +1,12 @@
+namespace MivoTix.Algorithms
+{
+    /// <summary>
+    /// Choice of byte pattern search method.
+    /// </summary>
+    public enum SearchAlgorithm
+    {
+        Naive,
+        KnuthMorrisPratt,
+        BoyerMoore
+    };
+}

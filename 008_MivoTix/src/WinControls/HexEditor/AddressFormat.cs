@@ -1,0 +1,11 @@
+namespace MivoTix.WinControls.HexEditor
+{
+    /// <summary>
+    /// Base used when addresses are displayed.
+    /// </summary>
+    public enum AddressFormat
+    {
+        Decimal,
+        Hex
+    }
+}

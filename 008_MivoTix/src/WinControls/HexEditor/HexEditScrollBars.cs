@@ -1,0 +1,17 @@
+namespace MivoTix.WinControls.HexEditor
+{
+
+    /// <summary>
+    /// Forced values show the bar even when nothing needs scrolling.
+    /// </summary>
+    public enum HexEditScrollBars
+    {
+        None,
+        Both,
+        ForcedBoth,
+        ForcedHorizontal,
+        ForcedVertical,
+        Horizontal,
+        Vertical,
+    }
+}
