@@ -620,7 +620,7 @@ namespace Jalsavex.IDBlue
                 // pass call to driver
                 ErrorCode retVal = m_Driver.IndicateReactiveStart();
                 // report success
-                return retVal == ErrorCode.NONE;
+                return retVal == ErrorCode.Success;
             }
         }
 
@@ -639,7 +639,7 @@ namespace Jalsavex.IDBlue
                 // pass call to driver
                 ErrorCode retVal = m_Driver.IndicateReactiveStop(isError);
                 // report success
-                return retVal == ErrorCode.NONE;
+                return retVal == ErrorCode.Success;
             }
         }
 
@@ -647,12 +647,12 @@ namespace Jalsavex.IDBlue
         /// This method scans for media attach to IDBlue tag reader, returns identifier of any tag it judges to be valid for protocol
         /// </summary>
         /// <param name="selMediaObject">This output parameter holds all selected tags returned by the device</param>
-        /// <returns>Error code if scan in progress, attempt to find new media already resulted in an error, or some other error occurs; else zero based ErrorCode.NONE value</returns>
+        /// <returns>Error code if scan in progress, attempt to find new media already resulted in an error, or some other error occurs; else zero based ErrorCode.Success value</returns>
         public ErrorCode ScanMediaId(out SelectMediaObject selMediaObject)
         {
             // This initial value never reaches the caller. It is either replaced by the driver's
             // result, or CheckForConnected throws first.
-            ErrorCode retVal = ErrorCode.ERR_NO_TAG_FOUND;
+            ErrorCode retVal = ErrorCode.MediaNotFound;
             // get synchronization lock
             lock(this) 
             {
@@ -1095,7 +1095,7 @@ namespace Jalsavex.IDBlue
         /// This method causes the IDBlue™ device to emit the specified sound
         /// </summary>
         /// <param name="type">The type of sound the IDBlue™ device should emit</param>
-        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.NONE on success</returns>
+        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.Success on success</returns>
         public ErrorCode Beep(BeepType type)
         {
             // get synchronization lock
@@ -1184,7 +1184,7 @@ namespace Jalsavex.IDBlue
         /// - Bit 2 (04hex) : Identification Operating Mode:<br />
         ///   - (0b) : Connected<br />
         ///   - (1b) : Disconnected<br />
-        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.NONE if the status was received, or ErrorCode.ERR_UNKNOWN_RESPONSE or ErrorCode.ERR_TIMEOUT</returns>
+        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.Success if the status was received, or ErrorCode.ERR_UNKNOWN_RESPONSE or ErrorCode.ERR_TIMEOUT</returns>
         public ErrorCode GetStatus(out IDBlueStatus status) 
         {
             // get synchronization lock
@@ -1587,7 +1587,7 @@ namespace Jalsavex.IDBlue
         /// This method sets the active connected mode (mode of operation used by the IDBlue™ device when it has a Bluetooth connection to the host application)
         /// </summary>
         /// <param name="mode">The mode of operation that the IDBlue™ device should enter.</param>
-        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.NONE</returns>
+        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.Success</returns>
         public ErrorCode SetConnectedMode(ConnectedOpMode mode)
         {
             // holds response
@@ -1608,7 +1608,7 @@ namespace Jalsavex.IDBlue
         /// </summary>
         /// <param name="mode">The mode of operation that the IDBlue™ device should enter.</param>
         /// <param name="index">For those modes that alter the state of a specific block, this is the index of the block that is operated on</param>
-        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.NONE</returns>
+        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.Success</returns>
         public ErrorCode SetConnectedMode(ConnectedOpMode mode, int index)
         {
             // holds response
@@ -1630,7 +1630,7 @@ namespace Jalsavex.IDBlue
         /// <param name="mode">The mode of operation that the IDBlue™ device should enter.</param>
         /// <param name="index">For those modes that alter the state of a specific block, this specifies the block index</param>
         /// <param name="data">For those modes that write data rather than just modify state, this is the data that is used when writing</param>
-        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.NONE</returns>
+        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.Success</returns>
         public ErrorCode SetConnectedMode(ConnectedOpMode mode, int index, Block data)
         {
             // holds response
@@ -1928,7 +1928,7 @@ namespace Jalsavex.IDBlue
         /// This method is obsolete; it has been replaced by the GetTagCount method
         /// </summary>
         /// <param name="entryCount">Output parameter with the number of slots</param>
-        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.NONE if read worked</returns>
+        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.Success if read worked</returns>
         [Obsolete("This method has been superceded by the GetTagCount method; please use GetTagCount instead", false)]
         public ErrorCode GetEntryCount(out int entryCount)
         {
@@ -1950,7 +1950,7 @@ namespace Jalsavex.IDBlue
         /// </summary>
         /// <param name="entryIndex">Zero based index into the tags and timestamps in memory, <see cref="GetEntryCount"/></param>
         /// <param name="entry">This object holds the tag identification and timestamp for a given entry index</param>
-        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.NONE if read worked</returns>
+        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.Success if read worked</returns>
         [Obsolete("This method has been superceded by the GetTag method; please use GetTag instead", false)]
         public ErrorCode GetEntry(int entryIndex, out EntryPoint entry)
         {
@@ -1978,7 +1978,7 @@ namespace Jalsavex.IDBlue
         /// This method returns all tag identifications an timestamps stored in IDBlue™ RAM in an array
         /// </summary>
         /// <param name="tagArray">This array of Tag objects holds the identification and timestamp of all tags that have been observed but not cleared by the application</param>
-        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.NONE if read worked</returns>
+        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.Success if read worked</returns>
         public ErrorCode GetTagList(out Tag[] tagArray)
         {
             // syncronize access
@@ -1991,10 +1991,10 @@ namespace Jalsavex.IDBlue
                 // fetch the number of tags are in memory
                 int numTags;
                 // The tag list is built by asking for the count and then fetching each index from
-                // 0 to count - 1. A count of zero yields an empty array with ErrorCode.NONE.
+                // 0 to count - 1. A count of zero yields an empty array with ErrorCode.Success.
                 ErrorCode retVal = m_Driver.GetTagCount(out numTags);
                 // check for nonzero error code
-                if (retVal != ErrorCode.NONE)
+                if (retVal != ErrorCode.Success)
                 {
                     // zero out output parameter
                     tagArray = null;
@@ -2011,7 +2011,7 @@ namespace Jalsavex.IDBlue
                     // fetch the captured tag
                     retVal = m_Driver.GetTag(i, out tag);
                     // check for nonzero error code
-                    if (retVal != ErrorCode.NONE)
+                    if (retVal != ErrorCode.Success)
                     {
                         // zero out output parameter
                         tagArray = null;
@@ -2033,7 +2033,7 @@ namespace Jalsavex.IDBlue
         /// This method is obsolete; it has been replaced by the GetTagList method
         /// </summary>
         /// <param name="entryPointArray">This array holds the identification and timestamp of all tags that have been observed but not cleared by the application</param>
-        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.NONE if read worked</returns>
+        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.Success if read worked</returns>
         [Obsolete("This method has been superceded by the GetTagList method; please use GetTagList instead", false)]
         public ErrorCode GetAllEntries(out EntryPoint[] entryPointArray)
         {
@@ -2049,7 +2049,7 @@ namespace Jalsavex.IDBlue
                 // Same pattern as GetTagList: count first, then every index, all or nothing.
                 ErrorCode retVal = m_Driver.GetTagCount(out numEntries);
                 // check for nonzero error code
-                if (retVal != ErrorCode.NONE)
+                if (retVal != ErrorCode.Success)
                 {
                     // zero out output parameter
                     entryPointArray = null;
@@ -2065,7 +2065,7 @@ namespace Jalsavex.IDBlue
                     // fetch the captured tag
                     retVal = m_Driver.GetTag(i, out tag);
                     // check for nonzero error code
-                    if (retVal != ErrorCode.NONE)
+                    if (retVal != ErrorCode.Success)
                     {
                         // zero out output parameter
                         entryPointArray = null;
@@ -2085,7 +2085,7 @@ namespace Jalsavex.IDBlue
         /// This method clears all tag identifications an timestamps stored in IDBlue™ RAM above<br />
         /// This method is obsolete; it has been replaced by the ClearTagList method
         /// </summary>
-        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.NONE if read worked</returns>
+        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.Success if read worked</returns>
         [Obsolete("This method has been superceded by the ClearTagList method; please use ClearTagList instead", false)]
         public ErrorCode ClearEntries()
         {
@@ -2123,7 +2123,7 @@ namespace Jalsavex.IDBlue
         /// This method is obsolete; you can read the IDBlue's time by calling the Timestamp property
         /// </summary>
         /// <param name="time">Output paramter, holds the valid date and time if the operation was successful and the IDBlue™ device timezone is accurately configured</param>
-        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.NONE if read worked</returns>
+        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.Success if read worked</returns>
         [Obsolete("Please use the timestamp property to retrieve the device's current time")]
         public ErrorCode GetTime(out DateTime time)
         {
@@ -2191,7 +2191,7 @@ namespace Jalsavex.IDBlue
         /// This method is obsolete; you can now get/set this mode by calling the ConnectedMode property
         /// </summary>
         /// <param name="opMode">Output parameter filled with bitmap describing operating mode</param>
-        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.NONE</returns>
+        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.Success</returns>
         [Obsolete("This method is obsolete; please use the ConnectedMode property instead", false)]
         public ErrorCode GetConnectedMode(out ConnectedOpMode opMode)
         {
@@ -2209,7 +2209,7 @@ namespace Jalsavex.IDBlue
         /// This method is obsolete; you can now get/set this mode by calling the DisconnectedMode property
         /// </summary>
         /// <param name="mode">Bitmap describing operating mode</param>
-        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.NONE</returns>
+        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.Success</returns>
         [Obsolete("This method is obsolete; please use the DisconnectedMode property instead", false)]
         public ErrorCode SetDisconnectedOpMode(DisconnectedOpMode mode)
         {
@@ -2228,7 +2228,7 @@ namespace Jalsavex.IDBlue
         /// This method is obsolete; you can now get/set this mode by calling the DisconnectedMode property
         /// </summary>
         /// <param name="mode">Output parameter filled with bitmap describing operating mode</param>
-        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.NONE</returns>
+        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.Success</returns>
         [Obsolete("This method is obsolete; please use the DisconnectedMode property instead", false)]
         public ErrorCode GetDisconnectedOpMode(out DisconnectedOpMode mode)
         {
@@ -2248,7 +2248,7 @@ namespace Jalsavex.IDBlue
         /// This method is obsolete; you can now get/set this property by using the BuzzerEnabled property
         /// </summary>
         /// <param name="enabled">Set to true to enable buzzer, false to disable buzzer</param>
-        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.NONE</returns>
+        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.Success</returns>
         [Obsolete("This method is obsolete; please use the BuzzerEnabled property instead", false)]
         public ErrorCode SetBuzzer(bool enabled)
         {
@@ -2266,7 +2266,7 @@ namespace Jalsavex.IDBlue
         /// This method is obsolete; you can now get/set this property by using the BuzzerEnabled property
         /// </summary>
         /// <param name="enabled">Output paramter, holds a boolean indicating whether the read buzzer operation is enabled</param>
-        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.NONE</returns>
+        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.Success</returns>
         [Obsolete("This method is obsolete; please use the BuzzerEnabled property instead", false)]
         public ErrorCode GetBuzzer(out bool enabled)
         {
@@ -2285,7 +2285,7 @@ namespace Jalsavex.IDBlue
         /// This method is obsolete; you can now get/set this mode by calling the RfidProtocol property
         /// </summary>
         /// <param name="protocol">The RFID Protocol to use</param>
-        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.NONE</returns>
+        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.Success</returns>
         [Obsolete("This method is obsolete; please use the RfidProtocol property instead", false)]
         public ErrorCode SetProtocol(RFIDProtocol protocol)
         {
@@ -2304,7 +2304,7 @@ namespace Jalsavex.IDBlue
         /// This method is obsolete; you can now get/set this mode by calling the RfidProtocol property
         /// </summary>
         /// <param name="protocol">Output paramter, required RFID protocol</param>
-        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.NONE</returns>
+        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.Success</returns>
         [Obsolete("This method is obsolete; please use the RfidProtocol property instead", false)]
         public ErrorCode GetProtocol(out RFIDProtocol protocol)
         {
@@ -2323,7 +2323,7 @@ namespace Jalsavex.IDBlue
         /// This method is obsoleteT; please use the device properties to configure the IDBlue™
         /// </summary>
         /// <param name="conf">The configuration structure <see cref="Configuration"/></param>
-        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.NONE</returns>
+        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.Success</returns>
         [Obsolete("Please use the individual IDBlue™ configuration properties", false)]
         public ErrorCode GetSessionConfig(out Configuration conf)
         {
@@ -2342,7 +2342,7 @@ namespace Jalsavex.IDBlue
         /// This method is obsolete; please use the device properties to configure the IDBlue™
         /// </summary>
         /// <param name="conf">The configuration structure <see cref="Configuration"/></param>
-        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.NONE</returns>
+        /// <returns>Error code if IDBlue™ device is not connected by bluetooth, else ErrorCode.Success</returns>
         [Obsolete("This method is obsolete, please use the device properties to configure the IDBlue™ device")]
         public ErrorCode SetSessionConfig(Configuration conf)
         {

@@ -197,7 +197,7 @@ namespace Jalsavex.IDBlue.Lowlevel
 			// incoming bytes.
 			BaracodaAccess.StopReading();
 			// The last argument is a 100 timeout; fewer bytes than asked for may come back.
-			BaracodaAccess.RawRead(bytes,bytes2read, ref bytes_read, 100);
+			BaracodaAccess.RawRead(bytes,bytes2read, out bytes_read, 100);
 			return Convert.ToInt32(bytes_read);
 
 		}

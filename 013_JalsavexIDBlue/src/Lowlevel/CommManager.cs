@@ -5,7 +5,6 @@ using Jalsavex.IDBlue.Common.Commands;
 using Jalsavex.IDBlue.Common.Commands.Responses;
 
 using Jalsavex.IDBlue.Common.Utils;
-using Jalsavex.IDBlue.Common.IOHandlers;
 
 
 namespace Jalsavex.IDBlue.Lowlevel

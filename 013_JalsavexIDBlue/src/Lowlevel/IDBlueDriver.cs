@@ -561,7 +561,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
                 = WaitForResponse(Definitions.CMD.TAG_ID, this.responseTimeout);
 
             // Any status other than Success, including timeout, is reported as MediaNotFound.
-            if (response.Status == CommandStatus.Success) {
+            if (response.Status == CommandStatus.Ok) {
                 ByteArrayResponse resp = response as ByteArrayResponse;
 
                 // The tag ID of the media that was scanned
@@ -602,7 +602,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             // Wait for the command to time out
             Response resp = WaitForResponse(Definitions.CMD.REQ_START, this.operationTimeout);
             log.debug("IDBlueDriver::ReactiveStart end");
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 return ErrorCode.Success;
             } else {
                 return ErrorCode.CommandFailed;
@@ -620,7 +620,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             // Push the command
             sCommandBuf.PushCmd(cmd);
             Response resp = WaitForResponse(Definitions.CMD.REQ_DONE, this.operationTimeout);
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 return ErrorCode.Success;
             } else {
                 return ErrorCode.CommandFailed;
@@ -643,7 +643,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             Response response = WaitForResponse(Definitions.CMD.READ_BLOCK, this.responseTimeout);
 
             ErrorCode ret;
-            if (response.Status == CommandStatus.Success) {
+            if (response.Status == CommandStatus.Ok) {
                 ReadBlockResponse resp = response as ReadBlockResponse;
                 data = resp.data;
                 outTagId = resp.tagId;
@@ -673,7 +673,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             Response response = WaitForResponse(Definitions.CMD.READ_BLOCKS, this.responseTimeout);
 
             ErrorCode ret;
-            if (response.Status == CommandStatus.Success) {
+            if (response.Status == CommandStatus.Ok) {
                 ReadBlocksResponse resp = response as ReadBlocksResponse;
 
                 outTagId = resp.tagId;
@@ -705,7 +705,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
 
             ErrorCode ret;
             
-            if (response.Status == CommandStatus.Success) {
+            if (response.Status == CommandStatus.Ok) {
                 ByteArrayResponse resp = (ByteArrayResponse)response;
                 outTagId = resp.data;
                 ret = ErrorCode.Success;
@@ -738,7 +738,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
 
             ErrorCode ret = ErrorCode.Success;
             
-            if (response.Status == CommandStatus.Success) {
+            if (response.Status == CommandStatus.Ok) {
                 ByteArrayResponse resp = (ByteArrayResponse)response;
                 outTagId = resp.data;
                 ret = ErrorCode.Success;
@@ -841,7 +841,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
 
             log.debug("IDBlueDriver::GetTagInfo end");
 
-            if (response.Status == CommandStatus.Success) {
+            if (response.Status == CommandStatus.Ok) {
                 TagInformationResponse tagInformationResponse = (TagInformationResponse)response;
                 tagInfo = tagInformationResponse.tInfo;
                 return ErrorCode.Success;
@@ -868,7 +868,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
 
             log.debug("IDBlueDriver::GetOperatingMode end");
 
-            if (response.Status == CommandStatus.Success) {
+            if (response.Status == CommandStatus.Ok) {
                 ConnectedOpModeResponse resp = (ConnectedOpModeResponse)response;
                 mode = resp.opMode;
                 return ErrorCode.Success;
@@ -900,7 +900,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
 
             log.debug("IDBlueDriver::GetConfiguration end");
 
-            if (response.Status == CommandStatus.Success) {
+            if (response.Status == CommandStatus.Ok) {
                 ConfigurationResponse resp = (ConfigurationResponse)response;
                 conf = resp.conf;
                 return ErrorCode.Success;
@@ -929,7 +929,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
 
             log.debug("IDBlueDriver::SetConfiguration end");
 
-            if (response.Status == CommandStatus.Success) {
+            if (response.Status == CommandStatus.Ok) {
                 return ErrorCode.Success;
             }
             return ErrorCode.CommandFailed;
@@ -951,7 +951,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
 
             log.debug("IDBlueDriver::GetStatus end");
 
-            if (response.Status == CommandStatus.Success) {
+            if (response.Status == CommandStatus.Ok) {
                 StatusResponse resp = (StatusResponse)response;
                 stat = resp.idStatus;
                 return ErrorCode.Success;
@@ -975,7 +975,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
 
             log.debug("IDBlueDriver::SetSniff end");
 
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 return ErrorCode.Success;
             }
             return ErrorCode.CommandFailed;
@@ -996,7 +996,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
 
             log.debug("IDBlueDriver::GetSniff end");
 
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 SniffResponse sr = (SniffResponse)resp;
                 min = sr.min;
                 max = sr.max;
@@ -1022,7 +1022,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
 
             log.debug("IDBlueDriver::SetPageScan end");
 
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 return ErrorCode.Success;
             }
             return ErrorCode.CommandFailed;
@@ -1040,7 +1040,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             // Wait for the command to time out
             Response resp = WaitForResponse(Definitions.CMD.GET_BT_PAGE_SCAN, this.operationTimeout);
 
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 PageScanResponse psr = (PageScanResponse)resp;
                 pageScanInterval = psr.interval;
                 pageScanWindow = psr.window;
@@ -1058,7 +1058,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
 
             // Wait for the command to time out
             Response resp = WaitForResponse(Definitions.CMD.SET_BT_INQUIRY_SCAN, this.operationTimeout);
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 return ErrorCode.Success;
             }
             return ErrorCode.CommandFailed;
@@ -1075,7 +1075,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
 
             // Wait for the command to time out
             Response resp = WaitForResponse(Definitions.CMD.GET_BT_INQUIRY_SCAN, this.operationTimeout);
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 InquiryScanResponse isr = (InquiryScanResponse)resp;
                 inquiryScanInterval = isr.interval;
                 inquiryScanWindow = isr.window;
@@ -1093,7 +1093,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
 
             // Wait for the command to time out
             Response resp = WaitForResponse(Definitions.CMD.SET_BT_NAME, this.operationTimeout);
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 return ErrorCode.Success;
             }
             return ErrorCode.CommandFailed;
@@ -1111,7 +1111,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             // Wait for the command to time out
             Response resp = WaitForResponse(Definitions.CMD.GET_BT_NAME, this.operationTimeout);
 
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 StringResponse sr = (StringResponse)resp;
                 name = sr.str;
                 return ErrorCode.Success;
@@ -1127,7 +1127,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
 
             // Wait for the command to time out
             Response resp = WaitForResponse(Definitions.CMD.SET_BT_PIN, this.operationTimeout);
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 return ErrorCode.Success;
             }
             return ErrorCode.CommandFailed;
@@ -1144,7 +1144,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
                       // Wait for the command to time out
             Response resp = WaitForResponse(Definitions.CMD.GET_BT_PIN, this.operationTimeout);
 
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 StringResponse sr = (StringResponse)resp;
                 pin = sr.str;
                 return ErrorCode.Success;
@@ -1410,7 +1410,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             // Wait for the command to time out
             Response response = WaitForResponse(Definitions.CMD.SET_MODE, this.operationTimeout);
 
-            if (response.Status == CommandStatus.Success) {
+            if (response.Status == CommandStatus.Ok) {
                 ret = ErrorCode.Success;
             } else {
                 // A failed mode change is reported as ReadFailed, also for write and tag-ID modes.
@@ -1451,7 +1451,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             // Wait for the command to time out
             Response resp = WaitForResponse(Definitions.CMD.SET_TIME, operationTimeout);
 
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 return ErrorCode.Success;
             }
 
@@ -1478,7 +1478,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             // Wait for the command to time out
             Response resp = WaitForResponse(Definitions.CMD.GET_TIME, operationTimeout);
 
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 DateTimeResponse dtr = (DateTimeResponse)resp;
                 time = dtr.dt;
                 return ErrorCode.Success;
@@ -1511,7 +1511,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             Response resp
                 = WaitForResponse(Definitions.CMD.GET_ENTRY_COUNT, operationTimeout);
 
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 IntegerResponse ir = (IntegerResponse)resp;
                 count = ir.number;
                 return ErrorCode.Success;
@@ -1554,7 +1554,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             log.debug("IDBlueDriver::GetTag end " + index);
 
             log.debug("IDBlueDriver::GetTag Response: " + resp.ToString());
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 EntryResponse er = (EntryResponse)resp;
                 // Only the first entry of the reply is returned, even if the device sends more.
                 tag = er.entryList[0];
@@ -1584,7 +1584,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             // Wait for the command to time out
             Response resp = WaitForResponse(Definitions.CMD.CLEAR_ENTRIES, operationTimeout * 15);
 
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 return ErrorCode.Success;
             }
 
@@ -1609,7 +1609,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             // Wait for the command to time out
             Response resp = WaitForResponse(Definitions.CMD.POWER_DOWN, operationTimeout);
 
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 return ErrorCode.Success;
             }
 
@@ -1634,7 +1634,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             // Wait for the command to time out
             Response resp = WaitForResponse(Definitions.CMD.RESET_STATE, operationTimeout);
 
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 return ErrorCode.Success;
             }
 
@@ -1656,7 +1656,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             Response resp
                 = WaitForResponse(Definitions.CMD.TURN_OFF_BT, operationTimeout);
 
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 // Once the device confirms that its radio is going off, the local side is torn
                 // down to match.
                 Deactivate();
@@ -1680,7 +1680,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             Response resp
                 = WaitForResponse(Definitions.CMD.SET_RF_PROTOCOL, operationTimeout);
 
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 // The handler is switched only after the device acknowledges, so a rejected change
                 // keeps the old handler.
                 SetProtocolHandler(protocol);
@@ -1705,7 +1705,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             Response resp
                 = WaitForResponse(Definitions.CMD.GET_RF_PROTOCOL, operationTimeout);
 
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 ProtocolResponse pr = (ProtocolResponse)resp;
                 protocol = pr.protocol;
                 return ErrorCode.Success;
@@ -1732,7 +1732,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             // Wait for the command to time out
             Response resp = WaitForResponse(Definitions.CMD.LOCK_BLOCK, this.responseTimeout);
 
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 return ErrorCode.Success;
             }
 
@@ -1750,7 +1750,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             Response resp
                 = WaitForResponse(Definitions.CMD.SET_DISCONNECTED_MODE, operationTimeout);
 
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 return ErrorCode.Success;
             }
 
@@ -1768,7 +1768,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             Response resp
                 = WaitForResponse(Definitions.CMD.GET_DISCONNECTED_MODE, operationTimeout);
 
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 DisconnectedModeResponse dmr = (DisconnectedModeResponse)resp;
                 mode = dmr.opMode;
                 return ErrorCode.Success;
@@ -1787,7 +1787,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             // Wait for the command to time out
             Response resp = WaitForResponse(Definitions.CMD.SET_BUZZER, operationTimeout);
 
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 return ErrorCode.Success;
             }
 
@@ -1806,7 +1806,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             // Wait for the command to time out
             Response resp = WaitForResponse(Definitions.CMD.GET_BUZZER, operationTimeout);
 
-            if (resp.Status == CommandStatus.Success) {
+            if (resp.Status == CommandStatus.Ok) {
                 BoolResponse br = (BoolResponse)resp;
                 enabled = br.data;
                 return ErrorCode.Success;
@@ -1827,7 +1827,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             // Wait for the command to time out
             Response response = WaitForResponse(Definitions.CMD.GET_SESSION_CONFIG, timeout);
 
-            if (response.Status == CommandStatus.Success) {
+            if (response.Status == CommandStatus.Ok) {
                 ConfigurationResponse resp = (ConfigurationResponse)response;
                 conf = resp.conf;
 
@@ -1858,7 +1858,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             // Wait for the command to time out
             Response response = WaitForResponse(Definitions.CMD.SET_SESSION_CONFIG, operationTimeout);
 
-            if (response.Status == CommandStatus.Success) {
+            if (response.Status == CommandStatus.Ok) {
                 // The local handler and timeout are changed only after the device accepts the
                 // config, so a failed set leaves the driver matching the device.
                 SetProtocolHandler(conf.Protocol);
@@ -1882,7 +1882,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             // reply that is already queued is still picked up.
             Response response = WaitForResponse(Definitions.CMD.NACK, 0);
 
-            if (response.Status == CommandStatus.Success) {
+            if (response.Status == CommandStatus.Ok) {
                 return ErrorCode.Success;
             }
 
@@ -1890,7 +1890,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
         }
 
         public ErrorCode GetProperty(Property p, ref object propertyValue) {
-            PropertyManager mgr = new PropertyManager();
+            Common.Properties.PropertyManager mgr = new Common.Properties.PropertyManager();
             PropertyMeta pm = mgr.GetPropertyInfo(p);
 
             // Properties without metadata throw before anything is sent.
@@ -1904,7 +1904,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             sCommandBuf.PushCmd(cmd);
             Response response = WaitForResponse(Definitions.CMD.GET_PROPERTY, operationTimeout);
 
-            if (response.Status == CommandStatus.Success) {
+            if (response.Status == CommandStatus.Ok) {
                 // The raw reply bytes are decoded by the property's metadata, so the boxed type
                 // depends on the property.
                 propertyValue = pm.ConvertBuffer(response.Buffer);
@@ -2389,7 +2389,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
                 case ConnectedOpMode.REACTIVE: {
                         this.SetProperty(Property.ConnectedMode, mode, ref resp);
 
-                        if (resp.Status != CommandStatus.Success) {
+                        if (resp.Status != CommandStatus.Ok) {
                             ret = ErrorCode.CommandFailed;
                             break;
                         }
@@ -2401,7 +2401,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
                 case ConnectedOpMode.READ_BLOCK: {
                         this.SetProperty(Property.ConnectedMode, mode, ref resp);
 
-                        if (resp.Status != CommandStatus.Success) {
+                        if (resp.Status != CommandStatus.Ok) {
                             ret = ErrorCode.CommandFailed;
                             break;
                         }
@@ -2410,7 +2410,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
                         // becomes 44.
                         this.SetProperty(Property.BlockIndex, (byte)index, ref resp);
 
-                        if (resp.Status != CommandStatus.Success) {
+                        if (resp.Status != CommandStatus.Ok) {
                             ret = ErrorCode.CommandFailed;
                             break;
                         }
@@ -2422,7 +2422,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
                 case ConnectedOpMode.TAGID: {
                         this.SetProperty(Property.ConnectedMode, mode, ref resp);
 
-                        if (resp.Status != CommandStatus.Success) {
+                        if (resp.Status != CommandStatus.Ok) {
                             ret = ErrorCode.CommandFailed;
                             break;
                         }
@@ -2434,7 +2434,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
                 case ConnectedOpMode.WRITE_BLOCK: {
                         this.SetProperty(Property.ConnectedMode, mode, ref resp);
 
-                        if (resp.Status != CommandStatus.Success) {
+                        if (resp.Status != CommandStatus.Ok) {
                             ret = ErrorCode.CommandFailed;
                             break;
                         }
@@ -2448,7 +2448,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
                         // is sent.
                         this.SetProperty(Property.BlockData, b.Data, ref resp);
 
-                        if (resp.Status != CommandStatus.Success) {
+                        if (resp.Status != CommandStatus.Ok) {
                             ret = ErrorCode.CommandFailed;
                             break;
                         }
@@ -2460,21 +2460,21 @@ namespace Jalsavex.IDBlue.Lowlevel {
                 case ConnectedOpMode.READ_BLOCKS: {
                         this.SetProperty(Property.ConnectedMode, mode, ref resp);
 
-                        if (resp.Status != CommandStatus.Success) {
+                        if (resp.Status != CommandStatus.Ok) {
                             ret = ErrorCode.CommandFailed;
                             break;
                         }
 
                         this.SetProperty(Property.BlockIndex, (byte)index, ref resp);
 
-                        if (resp.Status != CommandStatus.Success) {
+                        if (resp.Status != CommandStatus.Ok) {
                             ret = ErrorCode.CommandFailed;
                             return ret;
                         }
 
                         this.SetProperty(Property.BlockCount, (byte)count, ref resp);
 
-                        if (resp.Status != CommandStatus.Success) {
+                        if (resp.Status != CommandStatus.Ok) {
                             ret = ErrorCode.CommandFailed;
                             return ret;
                         }
@@ -2502,7 +2502,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             response = WaitForResponse(Definitions.CMD.GET_PROPERTY, this.responseTimeout);
 
             ErrorCode ret;
-            if (response.Status == CommandStatus.Success) {
+            if (response.Status == CommandStatus.Ok) {
                 ret = ErrorCode.Success;
             } else {
                 ret = ErrorCode.ReadFailed;
@@ -2523,7 +2523,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
                 Definitions.CMD.SET_PROPERTY, this.responseTimeout);
 
             ErrorCode ret;
-            if (response.Status == CommandStatus.Success) {
+            if (response.Status == CommandStatus.Ok) {
                 ret = ErrorCode.Success;
             } else {
                 ret = ErrorCode.CommandFailed;
@@ -2542,7 +2542,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
                 Definitions.CMD.LOAD_DEFAULT_AS_SESSION, this.responseTimeout);
 
             ErrorCode ret;
-            if (response.Status == CommandStatus.Success) {
+            if (response.Status == CommandStatus.Ok) {
                 ret = ErrorCode.Success;
             } else {
                 ret = ErrorCode.CommandFailed;
@@ -2582,7 +2582,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
                 Definitions.CMD.SAVE_SESSION_AS_DEFAULT, this.responseTimeout);
 
             ErrorCode ret;
-            if (response.Status == CommandStatus.Success) {
+            if (response.Status == CommandStatus.Ok) {
                 ret = ErrorCode.Success;
             } else {
                 ret = ErrorCode.CommandFailed;
@@ -2677,7 +2677,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             Response response = WaitForResponse(Definitions.CMD.TEST_OPERATION, this.responseTimeout);
 
             ErrorCode ret;
-            if (response.Status == CommandStatus.Success) {
+            if (response.Status == CommandStatus.Ok) {
                 ret = ErrorCode.Success;
             } else {
                 ret = ErrorCode.CommandFailed;
@@ -2687,13 +2687,13 @@ namespace Jalsavex.IDBlue.Lowlevel {
         }
 
         public ErrorCode EnableScan() {
-            Command cmd = ch.GenerateCommand(Definitions.CMD.TURN_ON_READER, true);
+            Command cmd = ch.GenerateCommand(Definitions.CMD.SET_SCANNING, true);
             sCommandBuf.PushCmd(cmd);
 
             Response response = WaitForResponse(Definitions.CMD.TAG_STORE_CLEAR, this.responseTimeout);
 
             ErrorCode ret;
-            if (response.Status == CommandStatus.Success) {
+            if (response.Status == CommandStatus.Ok) {
                 ret = ErrorCode.Success;
             } else {
                 ret = ErrorCode.CommandFailed;
@@ -2703,13 +2703,13 @@ namespace Jalsavex.IDBlue.Lowlevel {
         }
 
         public ErrorCode DisableScan() {
-            Command cmd = ch.GenerateCommand(Definitions.CMD.TURN_ON_READER, false);
+            Command cmd = ch.GenerateCommand(Definitions.CMD.SET_SCANNING, false);
             sCommandBuf.PushCmd(cmd);
 
             Response response = WaitForResponse(Definitions.CMD.TAG_STORE_CLEAR, this.responseTimeout);
 
             ErrorCode ret;
-            if (response.Status == CommandStatus.Success) {
+            if (response.Status == CommandStatus.Ok) {
                 ret = ErrorCode.Success;
             } else {
                 ret = ErrorCode.CommandFailed;
@@ -2725,7 +2725,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
             Response response = WaitForResponse(Definitions.CMD.BEEP, this.responseTimeout);
 
             ErrorCode ret;
-            if (response.Status == CommandStatus.Success) {
+            if (response.Status == CommandStatus.Ok) {
                 ret = ErrorCode.Success;
             } else {
                 ret = ErrorCode.CommandFailed;

@@ -390,7 +390,7 @@ namespace Jalsavex.IDBlue.Lowlevel
             byte modProtocol = Common.Protocols.IRfidProtocol.GetProtocolByType(protocol).Code;
             command = new byte[5];
 
-            command[0] = (byte)Definitions.CMD.SET_PROTOCOL;
+            command[0] = (byte)Definitions.CMD.SET_RF_PROTOCOL;
             command[2] = 1;     // Length is just a byte - protocol.
             command[3] = modProtocol;
 

@@ -21,6 +21,42 @@ namespace Jalsavex.IDBlue.Lowlevel
         private ReplyProcessor() { }
 
         /// <summary>
+        /// Process the result from GetTime()
+        /// </summary>
+        /// <param name="buffer"></param>
+        /// <returns></returns>
+        public static Response GetTime(byte[] buffer)
+        {
+            byte[] b = new byte[6];
+            Array.Copy(buffer, dataIndex, b, 0, 6);
+            DateTimeResponse rp = new DateTimeResponse(buffer, CommandStatus.Ok, Definitions.CMD.GET_TIME);
+
+            // Entry structure bytes: YY-MM-DD-HH-MM-SS
+            byte[] timeBuf = b;
+            int dtYear = (int)timeBuf[0];
+            int dtMonth = (int)timeBuf[1];
+            int dtDate = (int)timeBuf[2];
+            int dtHour = (int)timeBuf[3];
+            int dtMinute = (int)timeBuf[4];
+            int dtSecond = (int)timeBuf[5];
+            try
+            {
+                // The year is sent as two digits counted from 2000, so 24 becomes 2024.
+                rp.dt = new DateTime(dtYear + 2000, dtMonth, dtDate, dtHour, dtMinute, dtSecond);
+            }
+            catch (ArgumentOutOfRangeException)
+            {
+                rp.dt = DateTime.MinValue;
+            }
+            catch (ArgumentException)
+            {
+                rp.dt = DateTime.MinValue;
+            }
+
+            return rp;
+        }
+
+        /// <summary>
         /// Handles a write block response from device.
         /// </summary>
         public static Response WriteBlock(RFIDProtocol protocol, byte[] buffer)

@@ -1,6 +1,4 @@
 using Jalsavex.IDBlue.Common.Commands.Responses;
-using Jalsavex.IDBlue.Common.Commands.Params;
-using Jalsavex.IDBlue.Common.Commands.Bodies;
 
 
 namespace Jalsavex.IDBlue.Lowlevel

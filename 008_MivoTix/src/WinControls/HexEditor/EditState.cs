@@ -14,6 +14,20 @@ namespace MivoTix.WinControls.HexEditor
 		{
 			
 		}
+
+		public EditState(int position, byte oldByte, byte newByte)
+			: this(position, new byte[] { oldByte }, new byte[] { newByte }, 0, SelectionMode.Lines)
+		{
+		}
+
+		public EditState(int position, byte[] oldBytes, byte[] newBytes, int columns, SelectionMode selectMode)
+		{
+			this.position = position;
+			this.oldBytes = oldBytes;
+			this.newBytes = newBytes;
+			this.columns = columns;
+			this.selectMode = selectMode;
+		}
 		#endregion
 
 

@@ -154,7 +154,7 @@ namespace MivoTix.WinControls.HexEditor
 		private Point _mouseDownPosition;
 		private int _leftBarWidth;
 		private EditArea _dataType;
-		private EditorCaret _caret;
+		private SystemCaret _caret;
 		// Instance fields
 		private int _selectionStart;
 		private int _selectionLength;
@@ -2014,13 +2014,13 @@ namespace MivoTix.WinControls.HexEditor
 				if (rect.Contains(_caret.Position + _caret.Size) &&
 					rect.Contains(_caret.Position))
 				{
-					if (!_caret.gx)
-						_caret.he();
+					if (!_caret.Visible)
+						_caret.Show();
 				}
 					// Its is not visible
-				else if (_caret.gx)
+				else if (_caret.Visible)
 				{
-					_caret.hf();
+					_caret.Hide();
 				}
 			}
 		}
@@ -2028,7 +2028,7 @@ namespace MivoTix.WinControls.HexEditor
 		{
 			ComputeCharSize();
 			SizeF size = new SizeF(_charWidth, _charHeight);
-			_caret = new EditorCaret(this, size.ToSize());
+			_caret = new SystemCaret(this, size.ToSize());
 			SetCaretPos(_caretPosition, _dataType);
 		}
 		private void DestroyCaret()

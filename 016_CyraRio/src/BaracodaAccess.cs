@@ -8,7 +8,7 @@ namespace CyraRio
     /// Thin Platform Invoke wrappers over the native driver; most entry points are exposed directly
     /// and only Clean and Upload add managed logic.
     /// </summary>
-    public sealed class BellatoAccess
+    public sealed class BaracodaAccess
     {
         // ---------- External window definitions -----------
         [DllImport("coredll.dll", EntryPoint = "RegisterWindowMessage", CharSet = CharSet.Unicode)]

@@ -7,7 +7,7 @@ namespace CyraRio
     /// Receives the driver's registered window messages and turns each into a call to an
     /// overridable method; subclass it and override only the notifications needed.
     /// </summary>
-    public class BellatoWindow : MessageWindow
+    public class BaracodaWindow : MessageWindow
     {
         // ---------- Variables -----------------
 
@@ -25,25 +25,25 @@ namespace CyraRio
 
         // ---------- Constructor ---------------
 
-        public BellatoWindow()
+        public BaracodaWindow()
         {
             // Registered message ids are assigned at run time, so they cannot be constants; any
             // process registering the same name gets the same id, which is how the driver's posts
             // are recognised.
-            WM_STACK_UP = BellatoAccess.RegisterWindowMessage("BM_STACK_UP");
-            WM_STACK_RELOADED = BellatoAccess.RegisterWindowMessage("BM_STACK_RELOADED");
-            WM_STACK_ERROR = BellatoAccess.RegisterWindowMessage("BM_STACK_ERROR");
-            WM_STACK_UNLOADED = BellatoAccess.RegisterWindowMessage("BM_STACK_UNLOADED");
-            WM_STACK_DOWN = BellatoAccess.RegisterWindowMessage("BM_STACK_DOWN");
+            WM_STACK_UP = BaracodaAccess.RegisterWindowMessage("BM_STACK_UP");
+            WM_STACK_RELOADED = BaracodaAccess.RegisterWindowMessage("BM_STACK_RELOADED");
+            WM_STACK_ERROR = BaracodaAccess.RegisterWindowMessage("BM_STACK_ERROR");
+            WM_STACK_UNLOADED = BaracodaAccess.RegisterWindowMessage("BM_STACK_UNLOADED");
+            WM_STACK_DOWN = BaracodaAccess.RegisterWindowMessage("BM_STACK_DOWN");
 
-        WM_INQUIRY_STARTED = BellatoAccess.RegisterWindowMessage("BM_INQUIRY_STARTED");
-            WM_INQUIRY_COMPLETE = BellatoAccess.RegisterWindowMessage("BM_INQUIRY_COMPLETE");
+        WM_INQUIRY_STARTED = BaracodaAccess.RegisterWindowMessage("BM_INQUIRY_STARTED");
+            WM_INQUIRY_COMPLETE = BaracodaAccess.RegisterWindowMessage("BM_INQUIRY_COMPLETE");
 
-            WM_DEVICE_CONNECTED = BellatoAccess.RegisterWindowMessage("BM_DEVICE_CONNECTED");
-            WM_DEVICE_CONNECTING = BellatoAccess.RegisterWindowMessage("BM_DEVICE_CONNECTING");
-            WM_DEVICE_DISCONNECTED = BellatoAccess.RegisterWindowMessage("BM_DEVICE_DISCONNECTED");
+            WM_DEVICE_CONNECTED = BaracodaAccess.RegisterWindowMessage("BM_DEVICE_CONNECTED");
+            WM_DEVICE_CONNECTING = BaracodaAccess.RegisterWindowMessage("BM_DEVICE_CONNECTING");
+            WM_DEVICE_DISCONNECTED = BaracodaAccess.RegisterWindowMessage("BM_DEVICE_DISCONNECTED");
 
-            WM_NEW_BARCODE = BellatoAccess.RegisterWindowMessage("BM_NEW_BARCODE");
+            WM_NEW_BARCODE = BaracodaAccess.RegisterWindowMessage("BM_NEW_BARCODE");
         }
 
         // ---------- WM_Messages ---------------
