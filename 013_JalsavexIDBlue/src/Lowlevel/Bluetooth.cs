@@ -234,7 +234,9 @@ namespace Jalsavex.IDBlue.Lowlevel
                 PM.CloseHandle(hQueue);
                 PM.CloseHandle(m_hQueue);
             }
-            catch(MissingMethodException)
+            // Off Windows CE the queue options do not marshal (ArgumentException) and coredll or
+            // its exports are missing (TypeLoadException); the fallback is used then too.
+            catch(Exception e) when (e is MissingMethodException || e is TypeLoadException || e is ArgumentException)
             {
                 useBackupPowerNotify = true;
             }

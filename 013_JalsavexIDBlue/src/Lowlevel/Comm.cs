@@ -103,6 +103,7 @@ namespace Jalsavex.IDBlue.Lowlevel
 			public int cbOutQue;
 		};
 
+		[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
 		private class OVERLAPPED
 		{
 			public int Internal;

@@ -229,10 +229,10 @@ namespace Jalsavex.IDBlue.Lowlevel
 
         public Response ProcessResponse()
         {
-            // While the bootloader state is Stopped, nothing is parsed. Whatever is pending is
+            // While the bootloader is not Stopped, nothing is parsed. Whatever is pending is
             // read and dropped so the RX loop does not see the same bytes again, and null tells
             // the loop there is nothing to route.
-            if (BootLoad == Definitions.BootLoadMode.Stopped)
+            if (BootLoad != Definitions.BootLoadMode.Stopped)
             {
                 int avail;
                 byte[] data;

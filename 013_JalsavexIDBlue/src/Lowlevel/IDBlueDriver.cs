@@ -412,7 +412,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
                 _bluetooth = _franson;
                 _comm = _franson;
             } else if (ConnectionMethod == IDBlueConnectionMethod.Serial) {
-                
+                _comm = new SerialIO();
             }
 
             // The power monitor is started for every connection method, serial included.
@@ -758,13 +758,13 @@ namespace Jalsavex.IDBlue.Lowlevel {
             Response response = null;
             bool     search  = true;
 
-            // While the driver is shutting down, no reply is waited for and the caller gets no
-            // Response object back.
+            // While the driver is shutting down, no reply is waited for and the caller gets a
+            // Failed response.
             if (_closing) {
                 log.debug("Closing, failing command");
                 response = new Response();
                 response.Status = CommandStatus.Failed;
-                return null;
+                return response;
             }
 
             // Replies for other commands are popped and dropped. The loop ends only on a matching

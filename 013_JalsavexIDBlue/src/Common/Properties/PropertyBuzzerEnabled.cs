@@ -50,9 +50,8 @@ namespace Jalsavex.IDBlue.Common.Properties
 			else
 				realVal = (byte)0x00;
 
-			// True is sent as 0xFF and false as 0x00. Unlike the byte properties, this request has
-			// no trailing 0 byte.
-			request = new byte[] { 8, 0, 3, (byte)((propertyCode>>8) & 0xFF), (byte)(propertyCode & 0xFF),  realVal };
+			// True is sent as 0xFF and false as 0x00; the trailing 0 is the checksum slot.
+			request = new byte[] { 8, 0, 3, (byte)((propertyCode>>8) & 0xFF), (byte)(propertyCode & 0xFF),  realVal, 0 };
 
 			return request;
 		}

@@ -50,9 +50,9 @@ namespace Jalsavex.IDBlue.Common.Properties
 			else
 				realVal = (byte)0x00;
 
-			// Same layout as the other boolean properties: length 3, code, value, and no trailing
-			// 0.
-			request = new byte[] { 8, 0, 3, (byte)((propertyCode>>8) & 0xFF), (byte)(propertyCode & 0xFF),  realVal };
+			// Same layout as the other boolean properties: length 3, code, value, and the
+			// checksum slot.
+			request = new byte[] { 8, 0, 3, (byte)((propertyCode>>8) & 0xFF), (byte)(propertyCode & 0xFF),  realVal, 0 };
 
 			return request;
 		}

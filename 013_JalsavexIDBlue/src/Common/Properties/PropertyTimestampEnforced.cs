@@ -48,8 +48,8 @@ namespace Jalsavex.IDBlue.Common.Properties
 			else
 				realVal = (byte)0x00;
 
-			// Length 3 frame with no trailing 0, the same as the other boolean properties.
-			request = new byte[] { 8, 0, 3, (byte)((propertyCode>>8) & 0xFF), (byte)(propertyCode & 0xFF),  realVal };
+			// Length 3 frame with the checksum slot, the same as the other boolean properties.
+			request = new byte[] { 8, 0, 3, (byte)((propertyCode>>8) & 0xFF), (byte)(propertyCode & 0xFF),  realVal, 0 };
 
 			return request;
 		}

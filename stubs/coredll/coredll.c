@@ -1,0 +1,110 @@
+/* Stand-in for Windows CE's coredll.dll, built as libcoredll.so for Mono's DllImport.
+ * Serial port: the calls of 013's Lowlevel/Comm.cs. "COMn:" is a TCP link to the simulated
+ * reader that the setting COREDLL_COMn names ("port" or "host:port" on this machine).
+ * Reads never block: they return what has arrived, as a port with zero read timeouts does. */
+#include <arpa/inet.h>
+#include <netinet/in.h>
+#include <netinet/tcp.h>
+#include <poll.h>
+#include <stdio.h>
+#include <stdlib.h>
+#include <string.h>
+#include <sys/ioctl.h>
+#include <sys/socket.h>
+#include <unistd.h>
+
+#define INVALID_HANDLE_VALUE (-1)
+#define PURGE_RXCLEAR 8
+
+typedef struct { int allAbove; int cbInQue; int cbOutQue; } COMSTAT;
+
+int CreateFile(const char *name, int access, int share, int security, int disposition, int flags, int tmpl)
+{
+    int port;
+    char key[32], host[64] = "127.0.0.1";
+    const char *setting;
+    struct sockaddr_in addr;
+    int fd, one = 1;
+
+    if (sscanf(name, "COM%d:", &port) != 1) return INVALID_HANDLE_VALUE;
+    snprintf(key, sizeof key, "COREDLL_COM%d", port);
+    setting = getenv(key);
+    if (setting == NULL) return INVALID_HANDLE_VALUE;
+    if (strchr(setting, ':') == NULL) port = atoi(setting);
+    else if (sscanf(setting, "%63[^:]:%d", host, &port) != 2) return INVALID_HANDLE_VALUE;
+
+    memset(&addr, 0, sizeof addr);
+    addr.sin_family = AF_INET;
+    addr.sin_port = htons((unsigned short)port);
+    if (inet_pton(AF_INET, host, &addr.sin_addr) != 1) return INVALID_HANDLE_VALUE;
+    fd = socket(AF_INET, SOCK_STREAM, 0);
+    if (fd < 0) return INVALID_HANDLE_VALUE;
+    if (connect(fd, (struct sockaddr *)&addr, sizeof addr) != 0) {
+        close(fd);
+        return INVALID_HANDLE_VALUE;
+    }
+    setsockopt(fd, IPPROTO_TCP, TCP_NODELAY, &one, sizeof one);
+    return fd;
+}
+
+int CloseHandle(int handle)
+{
+    return close(handle) == 0;
+}
+
+static int available(int handle)
+{
+    int n = 0;
+    if (ioctl(handle, FIONREAD, &n) != 0) return -1;
+    return n;
+}
+
+int ReadFile(int handle, unsigned char *buffer, int count, int *read, void *overlapped)
+{
+    int n = available(handle);
+    struct pollfd p = { handle, POLLIN, 0 };
+    *read = 0;
+    if (n < 0) return 0;
+    if (n == 0) {
+        /* Nothing queued: a closed link reads as an error, an idle one as no data. */
+        if (poll(&p, 1, 0) > 0 && (p.revents & (POLLIN | POLLHUP | POLLERR))) {
+            char c;
+            if (recv(handle, &c, 1, MSG_PEEK | MSG_DONTWAIT) <= 0) return 0;
+        }
+        return 1;
+    }
+    if (n > count) n = count;
+    n = (int)recv(handle, buffer, (size_t)n, 0);
+    if (n < 0) return 0;
+    *read = n;
+    return 1;
+}
+
+int WriteFile(int handle, const unsigned char *buffer, int count, int *written, void *overlapped)
+{
+    int n = (int)send(handle, buffer, (size_t)count, MSG_NOSIGNAL);
+    *written = n < 0 ? 0 : n;
+    return n == count;
+}
+
+int ClearCommError(int handle, int *errors, COMSTAT *stat)
+{
+    int n = available(handle);
+    *errors = 0;
+    stat->cbInQue = n < 0 ? 0 : n;
+    stat->cbOutQue = 0;
+    return n >= 0;
+}
+
+int PurgeComm(int handle, int flags)
+{
+    unsigned char drop[256];
+    if (flags & PURGE_RXCLEAR)
+        while (recv(handle, drop, sizeof drop, MSG_DONTWAIT) > 0) { }
+    return 1;
+}
+
+/* Line settings mean nothing on the TCP link: the device-control block is left as it is. */
+int GetCommState(int handle, void *dcb) { return 1; }
+int SetCommState(int handle, void *dcb) { return 1; }
+int SetupComm(int handle, int inQueue, int outQueue) { return 1; }
