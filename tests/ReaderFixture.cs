@@ -1,0 +1,65 @@
+using System;
+using System.Threading;
+using System.Windows.Forms;
+using Jalsavex.IDBlue;
+using Jalsavex.IDBlue.Lowlevel;
+using ReaderSimulator;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// A simulated reader and the library connected to it, as an application does. The library's
+    /// async events reach the application through its hidden InvokeForm, so that form gets a thread
+    /// with a message loop, as a WinForms application's main thread would be.
+    /// </summary>
+    public sealed class ReaderFixture : IDisposable
+    {
+        static int nextPort = 10;
+        public readonly SimulatedReader Sim;
+        public readonly IDBlueNET Reader;
+
+        public ReaderFixture()
+        {
+            StartMessageLoop();
+            Sim = new SimulatedReader("IDBlue-SIM", "1234");
+            int port = Sim.Start(0);
+            int com = Interlocked.Increment(ref nextPort);
+            Environment.SetEnvironmentVariable("COREDLL_COM" + com, port.ToString());
+            Reader = new IDBlueNET(IDBlueConnectionMethod.Serial);
+            Reader.SerialPort = com;
+            ManualResetEvent activated = new ManualResetEvent(false);
+            Reader.OnDeviceActivated += delegate { activated.Set(); };
+            Assert.Equal(ErrorCode.Success, Reader.BeginConnection());
+            Assert.True(activated.WaitOne(10000), "the reader was not activated");
+        }
+
+        static Thread ui;
+
+        static void StartMessageLoop()
+        {
+            if (ui != null) return;
+            ManualResetEvent ready = new ManualResetEvent(false);
+            ui = new Thread(() =>
+            {
+                IntPtr handle = InvokeForm.GetInstance().Handle;
+                ready.Set();
+                Application.Run();
+            }) { IsBackground = true };
+            ui.Start();
+            ready.WaitOne();
+        }
+
+        public void Dispose()
+        {
+            Reader.Disconnect();
+            Reader.Dispose();
+            Sim.Dispose();
+        }
+    }
+
+    [CollectionDefinition("reader")]
+    public class ReaderCollection : ICollectionFixture<ReaderFixture>
+    {
+    }
+}
