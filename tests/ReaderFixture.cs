@@ -6,6 +6,9 @@ using Jalsavex.IDBlue.Lowlevel;
 using ReaderSimulator;
 using Xunit;
 
+// The library's hidden InvokeForm is one per process, so tests that talk to a reader run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     /// <summary>
