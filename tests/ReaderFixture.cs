@@ -39,7 +39,7 @@ namespace Tests
 
         static Thread ui;
 
-        static void StartMessageLoop()
+        internal static void StartMessageLoop()
         {
             if (ui != null) return;
             ManualResetEvent ready = new ManualResetEvent(false);

@@ -312,8 +312,9 @@ namespace Jalsavex.IDBlue
                         // abort with exception
                         throw new ArgumentException("Error: PIN must be less than or equal to 16 digits");
                     }
-                    // set internal variable
+                    // set internal variable, and the driver's, which connecting uses
                     _pin = value;
+                    m_Driver.pinCode = value;
                 }
             }
         }

@@ -4,7 +4,9 @@
 //   ReaderExample Bluetooth <reader address> <PIN>
 using System;
 using System.Threading;
+using System.Windows.Forms;
 using Jalsavex.IDBlue;
+using Jalsavex.IDBlue.Lowlevel;
 
 namespace ReaderExample
 {
@@ -17,6 +19,10 @@ namespace ReaderExample
                 Console.Error.WriteLine("usage: ReaderExample Serial <port> | Bluetooth <address> <pin>");
                 return 2;
             }
+            // The library raises some events through its hidden form, which needs a message loop.
+            Thread ui = new Thread(() => { IntPtr handle = InvokeForm.GetInstance().Handle; Application.Run(); }) { IsBackground = true };
+            ui.Start();
+            while (!InvokeForm.GetInstance().IsHandleCreated) Thread.Sleep(10);
             IDBlueConnectionMethod method = (IDBlueConnectionMethod)Enum.Parse(typeof(IDBlueConnectionMethod), args[0], true);
             using (IDBlueNET reader = new IDBlueNET(method))
             {

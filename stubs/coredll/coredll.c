@@ -1,11 +1,14 @@
 /* Stand-in for Windows CE's coredll.dll, built as libcoredll.so for Mono's DllImport.
  * Serial port: the calls of 013's Lowlevel/Comm.cs. "COMn:" is a TCP link to the simulated
  * reader that the setting COREDLL_COMn names ("port" or "host:port" on this machine).
- * Reads never block: they return what has arrived, as a port with zero read timeouts does. */
+ * Reads never block: they return what has arrived, as a port with zero read timeouts does.
+ * Window messages: RegisterWindowMessage, and the message queue that PostMessage fills and
+ * GetMessage drains (the Microsoft.WindowsCE.Forms stand-in's MessageWindow pumps it). */
 #include <arpa/inet.h>
 #include <netinet/in.h>
 #include <netinet/tcp.h>
 #include <poll.h>
+#include <pthread.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -108,3 +111,68 @@ int PurgeComm(int handle, int flags)
 int GetCommState(int handle, void *dcb) { return 1; }
 int SetCommState(int handle, void *dcb) { return 1; }
 int SetupComm(int handle, int inQueue, int outQueue) { return 1; }
+
+/* ---------- window messages ---------- */
+
+typedef struct { void *hwnd; unsigned int message; void *wParam; void *lParam; unsigned int time; int x, y; } MSG;
+typedef struct node { MSG msg; struct node *next; } node;
+
+static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
+static pthread_cond_t posted = PTHREAD_COND_INITIALIZER;
+static node *head, *tail;
+static char *names[256];
+static int nameCount;
+
+#define WM_QUIT 0x0012
+
+/* Registered ids start at 0xC000, as on Windows; the same name always gives the same id. */
+unsigned int RegisterWindowMessage(const unsigned short *name)
+{
+    char ascii[128];
+    int i, id = 0;
+    for (i = 0; name[i] && i < 127; i++) ascii[i] = (char)name[i];
+    ascii[i] = 0;
+    pthread_mutex_lock(&lock);
+    for (i = 0; i < nameCount; i++)
+        if (strcmp(names[i], ascii) == 0) id = 0xC000 + i;
+    if (id == 0 && nameCount < 256) {
+        names[nameCount] = strdup(ascii);
+        id = 0xC000 + nameCount++;
+    }
+    pthread_mutex_unlock(&lock);
+    return (unsigned int)id;
+}
+
+int PostMessage(void *hwnd, unsigned int message, void *wParam, void *lParam)
+{
+    node *n = calloc(1, sizeof *n);
+    if (n == NULL) return 0;
+    n->msg.hwnd = hwnd;
+    n->msg.message = message;
+    n->msg.wParam = wParam;
+    n->msg.lParam = lParam;
+    pthread_mutex_lock(&lock);
+    if (tail) tail->next = n; else head = n;
+    tail = n;
+    pthread_cond_broadcast(&posted);
+    pthread_mutex_unlock(&lock);
+    return 1;
+}
+
+/* Waits for the next message to hwnd; returns 0 for WM_QUIT. */
+int GetMessage(MSG *msg, void *hwnd, unsigned int min, unsigned int max)
+{
+    node *n, *prev;
+    pthread_mutex_lock(&lock);
+    for (;;) {
+        for (prev = NULL, n = head; n && n->msg.hwnd != hwnd; prev = n, n = n->next) { }
+        if (n) break;
+        pthread_cond_wait(&posted, &lock);
+    }
+    if (prev) prev->next = n->next; else head = n->next;
+    if (tail == n) tail = prev;
+    pthread_mutex_unlock(&lock);
+    *msg = n->msg;
+    free(n);
+    return msg->message != WM_QUIT;
+}

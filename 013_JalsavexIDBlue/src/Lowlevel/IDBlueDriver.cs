@@ -196,7 +196,7 @@ namespace Jalsavex.IDBlue.Lowlevel {
         /// <summary>
         /// This PIN is passed to the stack on every Activate.
         /// </summary>
-        private string                    pinCode                  = "0000";
+        internal string                   pinCode                  = "0000";
                             private bool __closing                     = false;
         private bool                      continuousModeEnabled    = false;
         private Logging log                      = Logging.Instance;
