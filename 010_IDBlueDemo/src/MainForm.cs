@@ -113,7 +113,7 @@ namespace IDBlueDemo
 
       try
       {
-        this.edriver = new IDBlueNET(IDBlueConnectionMethod.SOCKET);
+        this.edriver = new IDBlueNET(IDBlueConnectionMethod.Bluetooth);
 
         Device device = Utility.GetDeviceSettings();
 
@@ -294,7 +294,7 @@ namespace IDBlueDemo
       // Reads 4 blocks starting at block 0. The loop below packs them into 16 bytes, 4 bytes per
       // block, so block 2 lands at offsets 8 to 11.
       ErrorCode err = edriver.ReadBlocks(start, 4, out blockList, out tagId);
-      if (err != ErrorCode.NONE)
+      if (err != ErrorCode.Success)
       {
         // Every path calls EndCommands: true after a failure, false after success.
         edriver.EndCommands(true);
@@ -359,7 +359,7 @@ namespace IDBlueDemo
       //Scan for the media before we blindly write to it.
       SelectMediaObject selectMediaObject;
       ErrorCode err = edriver.ScanMediaId(out selectMediaObject);
-      if (err != ErrorCode.NONE)
+      if (err != ErrorCode.Success)
       {
         lblStatus.Text = "RFID tag not found";
         edriver.EndCommands(true);
@@ -386,7 +386,7 @@ namespace IDBlueDemo
       }
 
       err = edriver.WriteBlocks(selectMediaObject.MediaID, 0, blockList);
-      if (err != ErrorCode.NONE)
+      if (err != ErrorCode.Success)
       {
         edriver.EndCommands(true);
         lblStatus.Text = "Error writing to tag.";
@@ -413,7 +413,7 @@ namespace IDBlueDemo
       SelectMediaObject o;
       // Scans first so that a missing tag is reported before anything is written.
       ErrorCode totalError = edriver.ScanMediaId(out o);
-      if (totalError != ErrorCode.NONE)
+      if (totalError != ErrorCode.Success)
       {
         lblStatus.Text = "RFID tag not found";
         edriver.EndCommands(true);
@@ -426,7 +426,7 @@ namespace IDBlueDemo
 
       int start = 0;
       ErrorCode err = edriver.WriteBlock(start, new Block(emptyBlock));
-      if (err != ErrorCode.NONE)
+      if (err != ErrorCode.Success)
       {
         edriver.EndCommands(true);
         lblStatus.Text = "Error writing to media.";
@@ -905,7 +905,8 @@ namespace IDBlueDemo
     private void SetImage(string filename)
     {
       currentImageName = filename;
-      string fullPath = imagePath + "\\" + filename + ".bmp";
+      // Path.Combine, since a picture is opened natively, where no backslash is mapped.
+      string fullPath = Path.Combine(imagePath, filename + ".bmp");
       // The null check comes after the empty-string comparison, but comparing null with "" does
       // not throw, so a null name still reaches the question-mark branch.
       if (filename == "" || filename == null || !File.Exists(fullPath))

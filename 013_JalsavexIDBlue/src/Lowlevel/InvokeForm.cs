@@ -21,6 +21,9 @@ namespace Jalsavex.IDBlue.Lowlevel
 				m_instance = new InvokeForm();
 				m_instance.Text = "";
 				m_instance.Hide();
+				// Invoke needs the window handle, which Hide does not create: it is made here, on the
+				// thread that first asks for the form (the application's UI thread).
+				IntPtr handle = m_instance.Handle;
 			}
 			return m_instance;
 		}
