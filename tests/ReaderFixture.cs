@@ -39,9 +39,15 @@ namespace Tests
 
         static Thread ui;
 
+        /// <summary>Starts the UI thread, which makes the InvokeForm, before any IDBlueNET does.</summary>
         internal static void StartMessageLoop()
         {
-            if (ui != null) return;
+            lock (typeof(ReaderFixture))
+                if (ui == null) StartUiThread();
+        }
+
+        static void StartUiThread()
+        {
             ManualResetEvent ready = new ManualResetEvent(false);
             ui = new Thread(() =>
             {

@@ -421,6 +421,11 @@ namespace Jalsavex.IDBlue
                     this.m_onAsyncRead = null;
                     this.m_onAsyncWrote = null;
                     this.m_onAsyncTagID = null;
+                    // The relays stay on the process-wide InvokeForm, so every handler is
+                    // dropped: a disposed instance must not answer another's events.
+                    this.m_onButtonPressed = null;
+                    this.m_onAsyncTagEvent = null;
+                    this.m_onConnectFailed = null;
                 // cleanup protocol layer
                 if (m_Driver != null) 
                 {

@@ -71,10 +71,14 @@ namespace ReaderSimulator
         readonly object sync = new object();
         readonly Dictionary<string, SimulatedTag> knownTags = new Dictionary<string, SimulatedTag>();
         TcpListener listener;
-        Socket client;
+        // Open links in the order they came; the first is the host's, later ones are short
+        // queries such as a Bluetooth inquiry. Replies go to the link that asked (current),
+        // events and trigger results to the host's.
+        readonly List<Socket> links = new List<Socket>();
+        Socket current;
         Thread acceptThread;
         volatile bool running;
-        bool bootloader;
+        bool bootloader, closeLink;
 
         public string Name;
         public string Pin;
@@ -107,7 +111,12 @@ namespace ReaderSimulator
 
         public bool Connected
         {
-            get { return client != null; }
+            get { lock (links) return links.Count > 0; }
+        }
+
+        Socket Host
+        {
+            get { lock (links) return links.Count > 0 ? links[0] : null; }
         }
 
         public int Port
@@ -130,8 +139,7 @@ namespace ReaderSimulator
         {
             running = false;
             listener.Stop();
-            Socket c = client;
-            if (c != null) c.Close();
+            lock (links) foreach (Socket s in links) s.Close();
         }
 
         void AcceptLoop()
@@ -143,27 +151,33 @@ namespace ReaderSimulator
                 catch (SocketException) { return; }
                 catch (ObjectDisposedException) { return; }
                 s.NoDelay = true;
-                lock (sync) { client = s; bootloader = false; }
-                try { Serve(s); }
-                catch (SocketException) { }
-                catch (ObjectDisposedException) { }
-                lock (sync) { if (client == s) client = null; }
-                s.Close();
+                lock (links) links.Add(s);
+                new Thread(() => ServeLink(s)) { IsBackground = true, Name = "reader link" }.Start();
             }
+        }
+
+        void ServeLink(Socket s)
+        {
+            try { Serve(s); }
+            catch (SocketException) { }
+            catch (ObjectDisposedException) { }
+            lock (links) links.Remove(s);
+            s.Close();
         }
 
         void Serve(Socket s)
         {
             List<byte> pending = new List<byte>();
             byte[] chunk = new byte[1024];
-            while (running && client == s)
+            bool inBootloader = false;
+            while (running)
             {
                 // A frame left incomplete by 50 ms of silence is dropped, which resynchronises
                 // after bytes that are not a frame (such as the Baracoda break 01 02 01). The
                 // bootloader's page records arrive in pieces 100 ms apart and are kept.
                 if (!s.Poll(50000, SelectMode.SelectRead))
                 {
-                    lock (sync) { if (!bootloader) pending.Clear(); }
+                    if (!inBootloader) pending.Clear();
                     continue;
                 }
                 int n = s.Receive(chunk);
@@ -171,7 +185,12 @@ namespace ReaderSimulator
                 for (int i = 0; i < n; i++) pending.Add(chunk[i]);
                 lock (sync)
                 {
+                    current = s;
+                    bootloader = inBootloader;
                     while (bootloader ? TakeBootRecord(pending) : TakeFrame(pending)) { }
+                    inBootloader = bootloader;
+                    current = null;
+                    if (closeLink) { closeLink = false; s.Shutdown(SocketShutdown.Both); return; }
                 }
             }
         }
@@ -271,7 +290,7 @@ namespace ReaderSimulator
 
         void Send(byte[] data)
         {
-            Socket c = client;
+            Socket c = current ?? Host;
             if (c == null) return;
             try { c.Send(data); }
             catch (SocketException) { }
@@ -411,9 +430,7 @@ namespace ReaderSimulator
                 case 0x92:
                     // Power down and Bluetooth off both end the link once they are answered.
                     Status(cmd, true);
-                    Socket c = client;
-                    client = null;
-                    if (c != null) c.Shutdown(SocketShutdown.Both);
+                    closeLink = true;
                     break;
                 case 0xA0: Session = Defaults.Clone(); Scanning = false; Status(cmd, true); break;
                 case 0x20:

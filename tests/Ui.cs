@@ -1,0 +1,101 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Jalsavex.IDBlue.Lowlevel;
+
+namespace Tests
+{
+    /// <summary>
+    /// Drives a program's forms as a user does: its own handlers run on the UI thread (the one
+    /// with the library's InvokeForm and a message loop), and dialogs are answered as they open.
+    /// </summary>
+    static class Ui
+    {
+        const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+
+        static Control Invoker
+        {
+            get { ReaderFixture.StartMessageLoop(); return InvokeForm.GetInstance(); }
+        }
+
+        public static T Run<T>(Func<T> f)
+        {
+            return (T)Invoker.Invoke(f);
+        }
+
+        public static void Run(Action a)
+        {
+            Invoker.Invoke(a);
+        }
+
+        /// <summary>Starts a handler that may open a modal dialog, without waiting for it.</summary>
+        public static void Post(Action a)
+        {
+            Invoker.BeginInvoke(a);
+        }
+
+        public static object Get(object o, string name)
+        {
+            Type t = o as Type ?? o.GetType();
+            for (; t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, Any);
+                if (f != null) return f.GetValue(o is Type ? null : o);
+                PropertyInfo p = t.GetProperty(name, Any);
+                if (p != null) return p.GetValue(o is Type ? null : o, null);
+            }
+            throw new MissingMemberException(o.GetType().Name, name);
+        }
+
+        public static object Call(object o, string name, params object[] args)
+        {
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
+            {
+                MethodInfo m = t.GetMethods(Any).FirstOrDefault(x => x.Name == name && x.GetParameters().Length == args.Length);
+                if (m != null) return m.Invoke(o, args);
+            }
+            throw new MissingMethodException(o.GetType().Name, name);
+        }
+
+        /// <summary>Runs an event handler such as btnWrite_Click on the UI thread.</summary>
+        public static void Click(object form, string handler)
+        {
+            Run(() => Call(form, handler, null, EventArgs.Empty));
+        }
+
+        public static T Control<T>(object form, string name)
+        {
+            return (T)Get(form, name);
+        }
+
+        public static bool WaitFor(Func<bool> condition, int ms = 8000)
+        {
+            for (int waited = 0; waited < ms; waited += 50)
+            {
+                if (Run(condition)) return true;
+                Thread.Sleep(50);
+            }
+            return false;
+        }
+
+        /// <summary>Waits for an open form whose type name is typeName (MessageBox's is MessageBoxForm).</summary>
+        public static Form WaitForForm(string typeName, int ms = 8000)
+        {
+            Form found = null;
+            WaitFor(() => (found = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == typeName && f.Visible)) != null, ms);
+            return found;
+        }
+
+        /// <summary>Answers the message box that opens next, and gives its text.</summary>
+        public static string DismissMessageBox()
+        {
+            Form box = WaitForForm("MessageBoxForm");
+            if (box == null) return null;
+            string text = Run(() => (string)Get(box, "msgbox_text"));
+            Run(() => box.Close());
+            return text;
+        }
+    }
+}
