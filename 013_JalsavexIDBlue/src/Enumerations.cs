@@ -88,6 +88,7 @@ namespace Jalsavex.IDBlue
     /// </summary>
     public enum ConnectedOpMode
     {
+        NORMAL = 0x00, // Definitions.MODE_NORMAL
         REACTIVE = 0x01,
         TAGID = 0x03,
         READ_BLOCK = 0x04,

@@ -496,7 +496,7 @@ namespace ReaderSimulator
 
         static bool IsConnectedMode(byte mode)
         {
-            return mode == 1 || (mode >= 3 && mode <= 6);
+            return mode <= 1 || (mode >= 3 && mode <= 6);
         }
 
         byte[] GetProperty(byte code)

@@ -3,12 +3,14 @@
  * reader that the setting COREDLL_COMn names ("port" or "host:port" on this machine).
  * Reads never block: they return what has arrived, as a port with zero read timeouts does.
  * Window messages: RegisterWindowMessage, and the message queue that PostMessage fills and
- * GetMessage drains (the Microsoft.WindowsCE.Forms stand-in's MessageWindow pumps it). */
+ * GetMessage drains (the Microsoft.WindowsCE.Forms stand-in's MessageWindow pumps it).
+ * CreateProcess starts the named program when this machine has it (found on PATH). */
 #include <arpa/inet.h>
 #include <netinet/in.h>
 #include <netinet/tcp.h>
 #include <poll.h>
 #include <pthread.h>
+#include <spawn.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -175,4 +177,24 @@ int GetMessage(MSG *msg, void *hwnd, unsigned int min, unsigned int max)
     *msg = n->msg;
     free(n);
     return msg->message != WM_QUIT;
+}
+
+/* ---------- processes ---------- */
+
+typedef struct { int process, thread, processId, threadId; } PROCESS_INFORMATION;
+extern char **environ;
+
+/* The command line is handed on as one argument; returns 0 when the program cannot start. */
+int CreateProcess(const char *image, const char *cmdLine, void *pa, void *ta, int inherit, int flags,
+                  void *env, void *dir, unsigned char *si, PROCESS_INFORMATION *pi)
+{
+    pid_t pid;
+    char *argv[3] = { (char *)image, (char *)cmdLine, NULL };
+    if (cmdLine == NULL || *cmdLine == 0) argv[1] = NULL;
+    if (posix_spawnp(&pid, image, NULL, NULL, argv, environ) != 0) return 0;
+    if (pi) {
+        pi->process = pi->processId = (int)pid;
+        pi->thread = pi->threadId = 0;
+    }
+    return 1;
 }

@@ -60,7 +60,7 @@ namespace Jalsavex.Manager.Data
 		/// Clean. Checksums are computed only after all lines, because one record can span two
 		/// pages.
 		/// </summary>
-		private void LoadPages()
+		protected void LoadPages()
 		{
 			for(uint c = 0; c < pages.Length; c++)
 			{

@@ -100,6 +100,7 @@ namespace IDBlueDemo
 
 		
 
+		[StructLayout(LayoutKind.Sequential)]
 		public class ProcessInfo
 		{
 			public int Process;
@@ -766,7 +767,7 @@ namespace IDBlueDemo
 
 				// This early return leaves btnSelectFirmware and btnUploadFirmware disabled until
 				// another firmware file is loaded.
-				if(ec != ErrorCode.eSuccess)
+				if(ec != ErrorCode.Success)
 				{
 					MessageBox.Show("Failed to read device version information");
 					
@@ -978,7 +979,7 @@ namespace IDBlueDemo
 			{
 				ErrorCode ec = idblue.Management.GetName(out name);
 
-				if(ec != ErrorCode.eSuccess )
+				if(ec != ErrorCode.Success )
 				{
 					MessageBox.Show("Failed retrieving the name");
 					return;
@@ -988,7 +989,7 @@ namespace IDBlueDemo
 
 				ec = idblue.Management.GetPinCode(out pinCode);
 
-				if(ec != ErrorCode.eSuccess)
+				if(ec != ErrorCode.Success)
 				{
 					MessageBox.Show("Failed retrieving the pin code");
 					return;
@@ -1014,7 +1015,7 @@ namespace IDBlueDemo
 			{
 				ErrorCode ec = idblue.Management.SetName(txtName.Text);
 
-				if(ec != ErrorCode.eSuccess)
+				if(ec != ErrorCode.Success)
 				{
 					MessageBox.Show("Failed retrieving the name");
 					return;
@@ -1022,7 +1023,7 @@ namespace IDBlueDemo
 
 				ec = idblue.Management.SetPinCode(txtPin.Text);
 
-				if(ec != ErrorCode.eSuccess)
+				if(ec != ErrorCode.Success)
 				{
 					MessageBox.Show("Failed retrieving the pin code");
 					return;
@@ -1065,7 +1066,7 @@ namespace IDBlueDemo
 				// device's stored defaults and not the values currently in use.
 				ErrorCode ec = idblue.RestoreDefaults();
 
-				if(ec != ErrorCode.eSuccess)
+				if(ec != ErrorCode.Success)
 				{
 					MessageBox.Show("Could not retrieve default settings");
 					return;
@@ -1086,13 +1087,13 @@ namespace IDBlueDemo
 					// btnConfigApply_Click.
 					switch(idblue.ConnectedMode)
 					{
-					case ConnectedOpMode.Reactive: 
+					case ConnectedOpMode.REACTIVE: 
 						cbConOpMode.SelectedIndex = 1;
 						break;
-					case ConnectedOpMode.ReadBlockZero:
+					case ConnectedOpMode.READ_BLOCK:
 						cbConOpMode.SelectedIndex = 2;
 						break;
-					case ConnectedOpMode.Normal:
+					case ConnectedOpMode.NORMAL:
 						cbConOpMode.SelectedIndex = 0;
 						break;
 					default:
@@ -1103,10 +1104,10 @@ namespace IDBlueDemo
 
 					switch(idblue.DisconnectedMode)
 					{
-					case DisconnectedOpMode.TagValidate:
+					case DisconnectedOpMode.TAG_VERIFY:
 						cbDisOpMode.SelectedIndex = 0;
 						break;
-					case DisconnectedOpMode.TagStore:
+					case DisconnectedOpMode.TAG_STORE:
 						cbDisOpMode.SelectedIndex = 1;
 						break;
 					default:
@@ -1120,7 +1121,7 @@ namespace IDBlueDemo
 					case RFIDProtocol.ISO15693:
 						cbProtocol.SelectedIndex = 0;
 						break;
-					case RFIDProtocol.Tagit:
+					case RFIDProtocol.TAGIT:
 						cbProtocol.SelectedIndex = 1;
 						break;
 					default:
@@ -1189,21 +1190,21 @@ namespace IDBlueDemo
 			{
 				// Normal mode ------------------------------------------
 			case 0:
-				config.ConnectedMode = ConnectedOpMode.Normal;
+				config.ConnectedMode = ConnectedOpMode.NORMAL;
 				break;
 				// Reactive mode ----------------------------------------
 			case 1:
-				config.ConnectedMode = ConnectedOpMode.Reactive;
+				config.ConnectedMode = ConnectedOpMode.REACTIVE;
 				break;
 
 				// Block zero mode --------------------------------------
 			case 2:
-				config.ConnectedMode = ConnectedOpMode.ReadBlockZero;
+				config.ConnectedMode = ConnectedOpMode.READ_BLOCK;
 				break;
 
 				// Invalid input ----------------------------------------
 			default:
-				config.ConnectedMode = ConnectedOpMode.Normal;
+				config.ConnectedMode = ConnectedOpMode.NORMAL;
 				modifiedConOp = true;
 				break;
 			}
@@ -1212,15 +1213,15 @@ namespace IDBlueDemo
 			{
 				// Tag validate mode -----------------------------
 			case 0:
-				config.DisconnectedMode = DisconnectedOpMode.TagValidate;
+				config.DisconnectedMode = DisconnectedOpMode.TAG_VERIFY;
 				break;
 				// Tag store mode --------------------------------
 			case 1:
-				config.DisconnectedMode = DisconnectedOpMode.TagStore;
+				config.DisconnectedMode = DisconnectedOpMode.TAG_STORE;
 				break;
 				// Invalid input ---------------------------------
 			default:
-				config.DisconnectedMode = DisconnectedOpMode.TagValidate;
+				config.DisconnectedMode = DisconnectedOpMode.TAG_VERIFY;
 				modifiedDisOp = true;
 				break;
 			}
@@ -1233,7 +1234,7 @@ namespace IDBlueDemo
 				break;
 				// Set TAGit protocol ------------------
 			case 1:
-				config.Protocol = RFIDProtocol.Tagit;
+				config.Protocol = RFIDProtocol.TAGIT;
 				break;
 
 				// Unknown input, use ISO protocol -----
@@ -1259,7 +1260,7 @@ namespace IDBlueDemo
 				// them. If it fails, the flagged combo boxes are not corrected.
 				ErrorCode ec = idblue.SaveDefaults();
 
-				if(ec != ErrorCode.eSuccess)
+				if(ec != ErrorCode.Success)
 				{
 					MessageBox.Show("Failed to set configuration");
 					return;
@@ -1305,7 +1306,7 @@ namespace IDBlueDemo
 			int Count;
 			ErrorCode ec = idblue.GetTagCount(out Count);
 			
-			if(ec == ErrorCode.eSuccess)
+			if(ec == ErrorCode.Success)
 			{
 				txtEntryCount.Text = Count.ToString();
 			}
@@ -1319,7 +1320,7 @@ namespace IDBlueDemo
 		{
 			ErrorCode ec = idblue.ClearTagList();
 			
-			if(ec == ErrorCode.eSuccess)
+			if(ec == ErrorCode.Success)
 			{
 				MessageBox.Show("Tags cleared.");
 			}
@@ -1334,7 +1335,7 @@ namespace IDBlueDemo
 			Tag[] getTags;
 			ErrorCode ec = idblue.GetTagList(out getTags);
 			
-			if(ec == ErrorCode.eSuccess)
+			if(ec == ErrorCode.Success)
 			{
 				// The list is cleared only after a successful read, so a failed read keeps the
 				// previous entries on screen.
