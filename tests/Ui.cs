@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Jalsavex.IDBlue.Lowlevel;
+using Xunit;
 
 namespace Tests
 {
@@ -89,13 +90,25 @@ namespace Tests
         }
 
         /// <summary>Answers the message box that opens next, and gives its text.</summary>
-        public static string DismissMessageBox()
+        public static string DismissMessageBox(DialogResult answer = DialogResult.OK)
         {
             Form box = WaitForForm("MessageBoxForm");
             if (box == null) return null;
             string text = Run(() => (string)Get(box, "msgbox_text"));
-            Run(() => box.Close());
+            Run(() => box.DialogResult = answer);
+            WaitFor(() => !box.Visible);
             return text;
+        }
+
+        /// <summary>Types a file name into the open file dialog and presses its Open button.</summary>
+        public static void ChooseFile(FileDialog dialog, string path)
+        {
+            Assert.NotNull(WaitForForm("DialogForm"));
+            Run(() =>
+            {
+                Control<ComboBox>(dialog, "fileNameComboBox").Text = path;
+                Call(dialog, "OnClickOpenSaveButton", null, EventArgs.Empty);
+            });
         }
     }
 }
