@@ -15,9 +15,8 @@ namespace Tests
 
         public BluetoothFixture()
         {
-            ReaderFixture.StartMessageLoop();
             Environment.SetEnvironmentVariable("BM_DLL_READERS", Address + "=" + Sim.Start(0));
-            Reader = new IDBlueNET(IDBlueConnectionMethod.Bluetooth);
+            Reader = Ui.Run(() => new IDBlueNET(IDBlueConnectionMethod.Bluetooth));
             Reader.Device = Address;
         }
 

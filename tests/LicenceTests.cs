@@ -9,8 +9,7 @@ namespace Tests
         [Fact]
         public void Franson_method_stops_at_the_unlicensed_stack()
         {
-            ReaderFixture.StartMessageLoop();
-            var e = Assert.Throws<IDBlueInitException>(() => new IDBlueNET(IDBlueConnectionMethod.Franson));
+            var e = Assert.IsType<IDBlueInitException>(Ui.Run(() => Record.Exception(() => new IDBlueNET(IDBlueConnectionMethod.Franson))));
             Assert.IsType<BlueToolsException>(e.InnerException);
         }
     }

@@ -13,8 +13,8 @@ namespace Tests
 {
     /// <summary>
     /// A simulated reader and the library connected to it, as an application does. The library's
-    /// async events reach the application through its hidden InvokeForm, so that form gets a thread
-    /// with a message loop, as a WinForms application's main thread would be.
+    /// async events reach the application through its hidden InvokeForm, so the library is made
+    /// on a thread with a message loop, as a WinForms application's main thread would be.
     /// </summary>
     public sealed class ReaderFixture : IDisposable
     {
@@ -29,7 +29,7 @@ namespace Tests
             int port = Sim.Start(0);
             int com = Interlocked.Increment(ref nextPort);
             Environment.SetEnvironmentVariable("COREDLL_COM" + com, port.ToString());
-            Reader = new IDBlueNET(IDBlueConnectionMethod.Serial);
+            Reader = Ui.Run(() => new IDBlueNET(IDBlueConnectionMethod.Serial));
             Reader.SerialPort = com;
             ManualResetEvent activated = new ManualResetEvent(false);
             Reader.OnDeviceActivated += delegate { activated.Set(); };

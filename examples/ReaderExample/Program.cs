@@ -19,53 +19,65 @@ namespace ReaderExample
                 Console.Error.WriteLine("usage: ReaderExample Serial <port> | Bluetooth <address> <pin>");
                 return 2;
             }
-            // The library raises some events through its hidden form, which needs a message loop.
-            Thread ui = new Thread(() => { IntPtr handle = InvokeForm.GetInstance().Handle; Application.Run(); }) { IsBackground = true };
-            ui.Start();
-            while (!InvokeForm.GetInstance().IsHandleCreated) Thread.Sleep(10);
             IDBlueConnectionMethod method = (IDBlueConnectionMethod)Enum.Parse(typeof(IDBlueConnectionMethod), args[0], true);
+            // As in a WinForms application, the library is created on the thread that runs the
+            // message loop (its hidden form raises some events there); the work runs beside it.
+            int result = 1;
             using (IDBlueNET reader = new IDBlueNET(method))
             {
-                ManualResetEvent activated = new ManualResetEvent(false);
-                reader.OnDeviceActivated += delegate { activated.Set(); };
-                if (method == IDBlueConnectionMethod.Serial)
-                    reader.SerialPort = int.Parse(args[1]);
-                else
+                Thread work = new Thread(() =>
                 {
-                    reader.Device = args[1];
-                    reader.PIN = args.Length > 2 ? args[2] : "";
-                }
-                if (reader.BeginConnection() != ErrorCode.Success || !activated.WaitOne(15000))
-                {
-                    Console.Error.WriteLine("Could not connect to the reader.");
-                    return 1;
-                }
-
-                IDBlueStatus status;
-                if (reader.GetStatus(out status) == ErrorCode.Success)
-                    Console.WriteLine("Firmware {0}, battery {1}", status.FirmwareVersion, status.BatteryLevel);
-                Configuration conf;
-                if (reader.GetSessionConfig(out conf) == ErrorCode.Success)
-                    Console.WriteLine("Protocol {0}, connected mode {1}, disconnected mode {2}", conf.Protocol, conf.ConnectedMode, conf.DisconnectedMode);
-                DateTime clock;
-                if (reader.GetTime(out clock) == ErrorCode.Success)
-                    Console.WriteLine("Reader clock {0:u}", clock);
-                int stored;
-                if (reader.GetTagCount(out stored) == ErrorCode.Success)
-                    Console.WriteLine("Stored tags {0}", stored);
-
-                SelectMediaObject tag;
-                if (reader.ScanMediaId(out tag) == ErrorCode.Success)
-                {
-                    Console.WriteLine("Tag in the field {0}", tag.MediaIDToString());
-                    Block block;
-                    if (reader.ReadBlock(0, out block) == ErrorCode.Success)
-                        Console.WriteLine("Block 0: {0}", BitConverter.ToString(block.Data));
-                }
-                else
-                    Console.WriteLine("No tag in the field");
-                reader.Disconnect();
+                    result = Run(reader, method, args);
+                    InvokeForm.GetInstance().BeginInvoke(new MethodInvoker(Application.ExitThread));
+                });
+                work.Start();
+                Application.Run();
             }
+            return result;
+        }
+
+        static int Run(IDBlueNET reader, IDBlueConnectionMethod method, string[] args)
+        {
+            ManualResetEvent activated = new ManualResetEvent(false), failed = new ManualResetEvent(false);
+            reader.OnDeviceActivated += delegate { activated.Set(); };
+            reader.OnConnectFailed += delegate { failed.Set(); };
+            if (method == IDBlueConnectionMethod.Serial)
+                reader.SerialPort = int.Parse(args[1]);
+            else
+            {
+                reader.Device = args[1];
+                reader.PIN = args.Length > 2 ? args[2] : "";
+            }
+            if (reader.BeginConnection() != ErrorCode.Success || WaitHandle.WaitAny(new WaitHandle[] { activated, failed }, 15000) != 0)
+            {
+                Console.Error.WriteLine("Could not connect to the reader.");
+                return 1;
+            }
+
+            IDBlueStatus status;
+            if (reader.GetStatus(out status) == ErrorCode.Success)
+                Console.WriteLine("Firmware {0}, battery {1}", status.FirmwareVersion, status.BatteryLevel);
+            Configuration conf;
+            if (reader.GetSessionConfig(out conf) == ErrorCode.Success)
+                Console.WriteLine("Protocol {0}, connected mode {1}, disconnected mode {2}", conf.Protocol, conf.ConnectedMode, conf.DisconnectedMode);
+            DateTime clock;
+            if (reader.GetTime(out clock) == ErrorCode.Success)
+                Console.WriteLine("Reader clock {0:u}", clock);
+            int stored;
+            if (reader.GetTagCount(out stored) == ErrorCode.Success)
+                Console.WriteLine("Stored tags {0}", stored);
+
+            SelectMediaObject tag;
+            if (reader.ScanMediaId(out tag) == ErrorCode.Success)
+            {
+                Console.WriteLine("Tag in the field {0}", tag.MediaIDToString());
+                Block block;
+                if (reader.ReadBlock(0, out block) == ErrorCode.Success)
+                    Console.WriteLine("Block 0: {0}", BitConverter.ToString(block.Data));
+            }
+            else
+                Console.WriteLine("No tag in the field");
+            reader.Disconnect();
             return 0;
         }
     }

@@ -56,8 +56,11 @@ namespace Microsoft.WindowsCE.Forms
         void MessageLoop()
         {
             MSG msg;
-            while (GetMessage(out msg, hwnd, 0, 0) > 0)
+            int got;
+            while ((got = GetMessage(out msg, hwnd, 0, 0)) != 0)
             {
+                if (got < 0)
+                    continue;
                 Message m = new Message { HWnd = msg.hwnd, Msg = msg.message, WParam = msg.wParam, LParam = msg.lParam };
                 WndProc(ref m);
             }

@@ -16,6 +16,7 @@
 #include <string.h>
 #include <sys/ioctl.h>
 #include <sys/socket.h>
+#include <time.h>
 #include <unistd.h>
 
 #define INVALID_HANDLE_VALUE (-1)
@@ -161,15 +162,24 @@ int PostMessage(void *hwnd, unsigned int message, void *wParam, void *lParam)
     return 1;
 }
 
-/* Waits for the next message to hwnd; returns 0 for WM_QUIT. */
+/* Waits for the next message to hwnd; returns 0 for WM_QUIT, and -1 when none came within
+ * 100 ms, so that the caller's thread returns to the runtime now and then (a process that ends
+ * does not wait on it). */
 int GetMessage(MSG *msg, void *hwnd, unsigned int min, unsigned int max)
 {
     node *n, *prev;
+    struct timespec until;
+    clock_gettime(CLOCK_REALTIME, &until);
+    until.tv_nsec += 100000000;
+    if (until.tv_nsec >= 1000000000) { until.tv_sec++; until.tv_nsec -= 1000000000; }
     pthread_mutex_lock(&lock);
     for (;;) {
         for (prev = NULL, n = head; n && n->msg.hwnd != hwnd; prev = n, n = n->next) { }
         if (n) break;
-        pthread_cond_wait(&posted, &lock);
+        if (pthread_cond_timedwait(&posted, &lock, &until) != 0) {
+            pthread_mutex_unlock(&lock);
+            return -1;
+        }
     }
     if (prev) prev->next = n->next; else head = n->next;
     if (tail == n) tail = prev;
