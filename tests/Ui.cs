@@ -14,7 +14,7 @@ namespace Tests
     /// </summary>
     static class Ui
     {
-        const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+        const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
         static Control Invoker
         {
@@ -39,13 +39,12 @@ namespace Tests
 
         public static object Get(object o, string name)
         {
-            Type t = o as Type ?? o.GetType();
-            for (; t != null; t = t.BaseType)
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
             {
                 FieldInfo f = t.GetField(name, Any);
-                if (f != null) return f.GetValue(o is Type ? null : o);
+                if (f != null) return f.GetValue(o);
                 PropertyInfo p = t.GetProperty(name, Any);
-                if (p != null) return p.GetValue(o is Type ? null : o, null);
+                if (p != null) return p.GetValue(o, null);
             }
             throw new MissingMemberException(o.GetType().Name, name);
         }
