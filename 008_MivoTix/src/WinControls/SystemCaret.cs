@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
@@ -13,38 +14,85 @@ namespace MivoTix.WinControls
 	/// </remarks>
 	internal sealed class SystemCaret : IDisposable 
 	{
-		// Obtains the current caret blink time, in milliseconds.
-		[DllImport("user32.dll")]
-		public static extern int GetCaretBlinkTime();
+		// This machine (Mono) has no user32 caret calls, so they stand here with the Win32 names and
+		// signatures over the caret Mono's own windowing driver (XplatUI) draws and blinks for its
+		// text boxes. As in Win32, the thread has one caret, owned by the window that created it.
+		private static readonly Type xplatUI = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
+		private static IntPtr caretOwner;
 
-		// Sets the caret blink time to the specified number of milliseconds
-		[DllImport("user32.dll")]
-		public static extern bool SetCaretBlinkTime(int uMSeconds);
+		private static object XplatUI(string name, params object[] args)
+		{
+			return xplatUI.InvokeMember(name, BindingFlags.InvokeMethod | BindingFlags.GetProperty |
+				BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public, null, null, args);
+		}
+
+		// Obtains the current caret blink time, in milliseconds.
+		public static int GetCaretBlinkTime()
+		{
+			return (int) XplatUI("CaretBlinkTime");
+		}
+
+		// Sets the caret blink time to the specified number of milliseconds: the driver's is fixed.
+		public static bool SetCaretBlinkTime(int uMSeconds)
+		{
+			return false;
+		}
 
 		// Creates a new shape for the system caret and assigns ownership of the caret to the specified window.
-		[DllImport("user32.dll")]
-		public static extern bool CreateCaret(IntPtr hWnd, IntPtr hBitmap, int nWidth, int nHeight);
+		public static bool CreateCaret(IntPtr hWnd, IntPtr hBitmap, int nWidth, int nHeight)
+		{
+			DestroyCaret();
+			XplatUI("CreateCaret", hWnd, nWidth, nHeight);
+			caretOwner = hWnd;
+			return true;
+		}
 
 		// Destroys the caret’s current shape, frees the caret from the window, and removes the caret from the screen.
-		[DllImport("user32.dll")]
-		public static extern bool DestroyCaret();
+		public static bool DestroyCaret()
+		{
+			if (caretOwner == IntPtr.Zero)
+				return false;
+			XplatUI("DestroyCaret", caretOwner);
+			caretOwner = IntPtr.Zero;
+			return true;
+		}
 
 		// Moves the caret to the specified coordinates.
-		[DllImport("user32.dll")]
-		public static extern bool SetCaretPos(int X, int Y);
+		public static bool SetCaretPos(int X, int Y)
+		{
+			if (caretOwner == IntPtr.Zero)
+				return false;
+			XplatUI("SetCaretPos", caretOwner, X, Y);
+			return true;
+		}
 
 		// Makes the caret visible on the display at the caret’s current position. When the caret becomes visible, it begins flashing automatically.
-		[DllImport("user32.dll")]
-		public static extern bool ShowCaret(IntPtr hWnd);
+		public static bool ShowCaret(IntPtr hWnd)
+		{
+			if (hWnd != caretOwner)
+				return false;
+			XplatUI("CaretVisible", hWnd, true);
+			return true;
+		}
 
 		// Removes the caret from the screen. Hiding a caret does not destroy its current shape or invalidate the insertion point.
-		[DllImport("user32.dll")]
-		public static extern bool HideCaret(IntPtr hWnd);
+		public static bool HideCaret(IntPtr hWnd)
+		{
+			if (hWnd != caretOwner)
+				return false;
+			XplatUI("CaretVisible", hWnd, false);
+			return true;
+		}
 
 		// Deletes a logical pen, brush, font, bitmap, region, or palette, freeing all system resources associated with the object. 
 		// After the object is deleted, the specified handle is no longer valid.
-		[DllImport("gdi32.dll")] 
-		public static extern bool DeleteObject(IntPtr hObject);
+		// Under Mono the HBITMAP from GetHbitmap is a GDI+ bitmap.
+		[DllImport("gdiplus.dll")]
+		private static extern int GdipDisposeImage(IntPtr image);
+		public static bool DeleteObject(IntPtr hObject)
+		{
+			return GdipDisposeImage(hObject) == 0;
+		}
 
 		/// <summary>
 		/// control becomes null after Dispose, and the members that check it then throw

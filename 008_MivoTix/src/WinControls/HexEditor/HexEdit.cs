@@ -28,28 +28,144 @@ namespace MivoTix.WinControls.HexEditor
 	{
 		#region gdi32 import
 
-		[DllImport("gdi32.dll", CharSet=CharSet.Auto, CallingConvention=CallingConvention.StdCall)]
-		private static extern IntPtr CreateSolidBrush(int p0);
-		[DllImport("gdi32.dll", CharSet=CharSet.Auto, CallingConvention=CallingConvention.StdCall)]
-		private static extern IntPtr CreatePen(int p0, int p1, int p2);
-		[DllImport("gdi32.dll", CharSet=CharSet.Auto, CallingConvention=CallingConvention.StdCall)]
-		private static extern bool MoveToEx(IntPtr p0, int p1, int p2, ref Point p3);
-		[DllImport("gdi32.dll", CharSet=CharSet.Auto, CallingConvention=CallingConvention.StdCall)]
-		private static extern bool LineTo(IntPtr p0, int p1, int p2);
-		[DllImport("gdi32.dll", CharSet=CharSet.Auto, CallingConvention=CallingConvention.StdCall)]
-		private static extern bool TextOut(IntPtr p0, int p1, int p2, string p3, int p4);
+		// This machine (Mono) has no gdi32/user32 text and line calls, so they stand here with the
+		// Win32 names and signatures, drawing through System.Drawing on the surface being painted:
+		// under Mono the HDC from Graphics.GetHdc is that Graphics and the HFONT from Font.ToHfont
+		// is its GDI+ font. Brushes and pens are kept here by handle. The control paints one
+		// device context at a time on its UI thread, so the context's state is kept once.
+		private static readonly Hashtable _gdiObjects = new Hashtable();
+		private static int _lastGdiHandle;
+		private static IntPtr _dcPen = AddGdiObject(new Pen(Color.Black));
+		private static IntPtr _dcBrush = AddGdiObject(new SolidBrush(Color.White));
+		private static IntPtr _dcFont;
+		private static Font _dcFontObject;
+		private static int _dcTextColor;
+		private static int _dcBkMode = BK_OPAQUE;
+		private static Point _dcPosition;
+
+		private static IntPtr AddGdiObject(object o)
+		{
+			IntPtr handle = new IntPtr(++_lastGdiHandle);
+			_gdiObjects[handle] = o;
+			return handle;
+		}
+		private static Color FromColorRef(int colorRef)
+		{
+			return Color.FromArgb(colorRef & 0xFF, (colorRef >> 8) & 0xFF, (colorRef >> 16) & 0xFF);
+		}
+		private static IntPtr CreateSolidBrush(int p0)
+		{
+			return AddGdiObject(new SolidBrush(FromColorRef(p0)));
+		}
+		private static IntPtr CreatePen(int p0, int p1, int p2)
+		{
+			return AddGdiObject(new Pen(FromColorRef(p2), Math.Max(1, p1)));
+		}
+		private static bool MoveToEx(IntPtr p0, int p1, int p2, ref Point p3)
+		{
+			p3 = _dcPosition;
+			_dcPosition = new Point(p1, p2);
+			return true;
+		}
+		private static bool LineTo(IntPtr p0, int p1, int p2)
+		{
+			using (Graphics g = Graphics.FromHdc(p0))
+				g.DrawLine((Pen) _gdiObjects[_dcPen], _dcPosition, new Point(p1, p2));
+			_dcPosition = new Point(p1, p2);
+			return true;
+		}
+		private static bool TextOut(IntPtr p0, int p1, int p2, string p3, int p4)
+		{
+			using (Graphics g = Graphics.FromHdc(p0))
+			using (SolidBrush brush = new SolidBrush(FromColorRef(_dcTextColor)))
+				g.DrawString(p3.Substring(0, p4), _dcFontObject ?? Control.DefaultFont, brush, p1, p2, StringFormat.GenericTypographic);
+			return true;
+		}
 		[DllImport("gdi32.dll", CharSet=CharSet.Auto, CallingConvention=CallingConvention.StdCall)]
 		private static extern bool ExtTextOut(IntPtr p0, int p1, int p2, int p3, ref NativeRect p4, string p5, int p6, int[] p7);
-		[DllImport("gdi32.dll", CharSet=CharSet.Auto, CallingConvention=CallingConvention.StdCall)]
-		private static extern int SetTextColor(IntPtr p0, int p1);
-		[DllImport("user32.dll", CharSet=CharSet.Auto, CallingConvention=CallingConvention.StdCall)]
-		private static extern int FillRect(IntPtr p0, ref NativeRect p1, IntPtr p2);
-		[DllImport("gdi32.dll", CharSet=CharSet.Auto, CallingConvention=CallingConvention.StdCall)]
-		private static extern int SetBkMode(IntPtr p0, int p1);
-		[DllImport("gdi32.dll", CharSet=CharSet.Auto, CallingConvention=CallingConvention.StdCall)]
-		private static extern IntPtr SelectObject(IntPtr p0, IntPtr p1);
-		[DllImport("gdi32.dll", CharSet=CharSet.Auto, CallingConvention=CallingConvention.StdCall)]
-		private static extern bool DeleteObject(IntPtr p0);
+		private static int SetTextColor(IntPtr p0, int p1)
+		{
+			int old = _dcTextColor;
+			_dcTextColor = p1;
+			return old;
+		}
+		private static int FillRect(IntPtr p0, ref NativeRect p1, IntPtr p2)
+		{
+			using (Graphics g = Graphics.FromHdc(p0))
+				g.FillRectangle((Brush) _gdiObjects[p2], p1.Left, p1.Top, p1.GetWidth(), p1.GetHeight());
+			return 1;
+		}
+		private static int SetBkMode(IntPtr p0, int p1)
+		{
+			int old = _dcBkMode;
+			_dcBkMode = p1;
+			return old;
+		}
+		private static IntPtr SelectObject(IntPtr p0, IntPtr p1)
+		{
+			IntPtr old;
+			object o = _gdiObjects[p1];
+			if (o is Pen)
+			{
+				old = _dcPen;
+				_dcPen = p1;
+			}
+			else if (o is Brush)
+			{
+				old = _dcBrush;
+				_dcBrush = p1;
+			}
+			else
+			{
+				// A font: zero is the context's own default font.
+				old = _dcFont;
+				_dcFont = p1;
+				if (_dcFontObject != null)
+					_dcFontObject.Dispose();
+				_dcFontObject = p1 == IntPtr.Zero ? null : FontFromHfont(p1);
+			}
+			return old;
+		}
+		private static bool DeleteObject(IntPtr p0)
+		{
+			// An HFONT from ToHfont is the Font's own GDI+ font under Mono: the Font frees it.
+			IDisposable o = _gdiObjects[p0] as IDisposable;
+			if (o == null)
+				return false;
+			_gdiObjects.Remove(p0);
+			o.Dispose();
+			return true;
+		}
+
+		// Font.FromHfont fails under this Mono, so the font is rebuilt from the GDI+ font's family,
+		// size, style and unit.
+		[DllImport("gdiplus.dll")]
+		private static extern int GdipGetFamily(IntPtr font, out IntPtr family);
+		[DllImport("gdiplus.dll", CharSet=CharSet.Unicode)]
+		private static extern int GdipGetFamilyName(IntPtr family, StringBuilder name, int language);
+		[DllImport("gdiplus.dll")]
+		private static extern int GdipDeleteFontFamily(IntPtr family);
+		[DllImport("gdiplus.dll")]
+		private static extern int GdipGetFontSize(IntPtr font, out float size);
+		[DllImport("gdiplus.dll")]
+		private static extern int GdipGetFontStyle(IntPtr font, out int style);
+		[DllImport("gdiplus.dll")]
+		private static extern int GdipGetFontUnit(IntPtr font, out int unit);
+
+		private static Font FontFromHfont(IntPtr hFont)
+		{
+			IntPtr family;
+			float size;
+			int style, unit;
+			StringBuilder name = new StringBuilder(32);
+			GdipGetFamily(hFont, out family);
+			GdipGetFamilyName(family, name, 0);
+			GdipDeleteFontFamily(family);
+			GdipGetFontSize(hFont, out size);
+			GdipGetFontStyle(hFont, out style);
+			GdipGetFontUnit(hFont, out unit);
+			return new Font(name.ToString(), size, (FontStyle) style, (GraphicsUnit) unit);
+		}
 
 		private int RGB(byte r, byte g, byte b)
 		{
@@ -1829,6 +1945,31 @@ namespace MivoTix.WinControls.HexEditor
 			}
 			e.Handled = handled;
 			base.OnKeyDown (e);
+		}
+
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			if (e.Button == MouseButtons.Left)
+			{
+				Focus();
+				// A click on the left bar starts a line selection; the caret stays in its area.
+				EditArea area = _dataType;
+				int index = PointToPosition(e.X, e.Y);
+				if (_dataType == EditArea.None)
+				{
+					_dataType = area;
+				}
+				if (index >= 0 && index < _bytes.Length)
+				{
+					_charOffset = 0;
+					SetSelection(index, 0);
+					CaretPosition = index;
+					_mouseDownIndex = index;
+					_mouseDownPosition = new Point(e.X, e.Y);
+					_mouseDownLeftBar = true;
+				}
+			}
+			base.OnMouseDown (e);
 		}
 
 		protected override void OnMouseMove(MouseEventArgs e)
