@@ -117,7 +117,8 @@ namespace Tests
         {
             Ui.Post(() => Ui.Call(form, "mnuToolsChangeImage_Click", null, EventArgs.Empty));
             Form selector = Ui.WaitForForm("ImageSelector");
-            Ui.Run(() => { ((IDBlueDemo.ImageSelector)selector).ImageFileName = "comp.bmp"; selector.DialogResult = DialogResult.OK; });
+            Ui.Run(() => ((IDBlueDemo.ImageSelector)selector).ImageFileName = "comp.bmp");
+            Ui.Answer(selector, DialogResult.OK);
             Assert.True(Ui.WaitFor(() => (string)Ui.Get(form, "currentImageName") == "comp"));
         }
 

@@ -19,7 +19,10 @@ namespace Tests
         {
             form = Ui.Run(() => new Form { ClientSize = new Size(640, 400) });
             hex = Ui.Run(() => new HexEdit { Dock = DockStyle.Fill, AutoDispatchShortcuts = (HexEditShortcuts)(-1) });
-            Ui.Run(() => { form.Controls.Add(hex); form.Show(); hex.Bytes = Enumerable.Range(0, 64).Select(i => (byte)i).ToArray(); });
+            Ui.Run(() => { form.Controls.Add(hex); form.Show(); });
+            // The window's size arrives from X later; the layout the cells are found with follows it.
+            Assert.True(Ui.WaitFor(() => hex.Size == form.ClientSize));
+            Ui.Run(() => hex.Bytes = Enumerable.Range(0, 64).Select(i => (byte)i).ToArray());
         }
 
         public void Dispose()

@@ -138,7 +138,7 @@ namespace Tests
         }
 
         /// <summary>An .ibf file: 32 bytes at 0x0100 (page 1) for the given hardware and version.</summary>
-        static string WriteIbf(int hardware, Version version, string hex = null)
+        internal static string WriteIbf(int hardware, Version version, string hex = null)
         {
             StringBuilder line = new StringBuilder(":20010000");
             int sum = 0x20 + 0x01;
@@ -154,7 +154,7 @@ namespace Tests
         void LoadFirmware(string path)
         {
             Ui.Post(() => Ui.Call(form, "btnSelectFirmware_Click", null, EventArgs.Empty));
-            Ui.ChooseFile(Ui.Control<FileDialog>(form, "openFileDialog"), path);
+            Ui.ChooseFile(path);
         }
 
         [Fact]

@@ -88,26 +88,50 @@ namespace Tests
             return found;
         }
 
+        /// <summary>
+        /// Closes a modal form with an answer. Under Mono an answer given before the form's modal
+        /// loop has started is lost, so it is given again until the form goes.
+        /// </summary>
+        public static void Answer(Form form, DialogResult answer)
+        {
+            for (int i = 0; i < 20; i++)
+            {
+                Run(() => form.DialogResult = answer);
+                if (WaitFor(() => !form.Visible, 400)) return;
+            }
+        }
+
         /// <summary>Answers the message box that opens next, and gives its text.</summary>
         public static string DismissMessageBox(DialogResult answer = DialogResult.OK)
         {
             Form box = WaitForForm("MessageBoxForm");
             if (box == null) return null;
             string text = Run(() => (string)Get(box, "msgbox_text"));
-            Run(() => box.DialogResult = answer);
-            WaitFor(() => !box.Visible);
+            Answer(box, answer);
             return text;
         }
 
-        /// <summary>Types a file name into the open file dialog and presses its Open button.</summary>
-        public static void ChooseFile(FileDialog dialog, string path)
+        /// <summary>Types a file name into the file dialog that opens next and presses its Open button.</summary>
+        public static void ChooseFile(string path)
         {
-            Assert.NotNull(WaitForForm("DialogForm"));
+            Form form = WaitForForm("DialogForm");
+            Assert.NotNull(form);
             Run(() =>
             {
+                object dialog = Get(form, "owner");
                 Control<ComboBox>(dialog, "fileNameComboBox").Text = path;
                 Call(dialog, "OnClickOpenSaveButton", null, EventArgs.Empty);
             });
+        }
+
+        /// <summary>Answers the Manager's own message form (MessageForm, YesNoForm) that opens next, and gives its text.</summary>
+        public static string DismissForm(string typeName, DialogResult answer = DialogResult.OK)
+        {
+            Form form = WaitForForm(typeName);
+            if (form == null) return null;
+            string text = Run(() => Control<Label>(form, "lblMessage").Text);
+            Answer(form, answer);
+            return text;
         }
     }
 }

@@ -52,7 +52,8 @@ namespace Jalsavex.Manager
 			if (System.Diagnostics.Process.GetCurrentProcess().ProcessName == "devenv")
 				return;
 
-			// A missing or unrecognised BluetoothStack setting falls through to ANY.
+			// A missing or unrecognised BluetoothStack setting falls through to Bluetooth, the
+			// library's automatic choice of stack.
 			string stackType = ConfigurationSettings.AppSettings["BluetoothStack"];
 			IDBlueConnectionMethod method;
 
@@ -66,7 +67,7 @@ namespace Jalsavex.Manager
 					break;
 				case "Default":
 				default:
-					method = IDBlueConnectionMethod.ANY;
+					method = IDBlueConnectionMethod.Bluetooth;
 					break;
 			}
 
@@ -190,7 +191,9 @@ namespace Jalsavex.Manager
 		{
 			get
 			{
-				string imgdir = Application.StartupPath + "\\images\\";
+				// Built with the system's separator: the pictures are opened natively (Image.FromFile),
+				// where Mono maps no backslashes.
+				string imgdir = Path.Combine(Application.StartupPath, "images") + Path.DirectorySeparatorChar;
 				if (!Directory.Exists(imgdir))
 					Directory.CreateDirectory(imgdir);
 
@@ -272,6 +275,9 @@ namespace Jalsavex.Manager
 			if (m_device != null && m_driver != null && !this.Connected)
 			{
 				MasterProgressForm m_pf = Jalsavex.Manager.Controls.MasterProgressForm.Instance;
+				// Subscribed once: the progress form is shared, and a handler added at every connect
+				// would cancel and then connect again.
+				m_pf.ActionCancelled -= new System.EventHandler(OnConnectionCancelled);
 				m_pf.ActionCancelled += new System.EventHandler(OnConnectionCancelled);
 				m_pf.IsCancellable = true;
 				m_pf.Show();

@@ -9,7 +9,6 @@ using System.Reflection;
 using Jalsavex.IDBlue;
 using Jalsavex.IDBlue.Lowlevel;
 using Jalsavex.Manager.Data;
-using Jalsavex.Utilities;
 
 namespace Jalsavex.Manager.Controls
 {
@@ -452,7 +451,7 @@ namespace Jalsavex.Manager.Controls
 
 			//check firmware rev
 			IDBlueStatus deviceversion = new IDBlueStatus();
-			if(m_driver.GetStatus(ref deviceversion) ==	ErrorCode.NO_ERROR)
+			if(m_driver.GetStatus(out deviceversion) ==	ErrorCode.Success)
 			{
 				// The minor versions are compared only when the file's major version is not newer
 				// than the device's. A file with a higher major version never gets this warning.
@@ -494,7 +493,7 @@ namespace Jalsavex.Manager.Controls
 			}
 
 			//turn on bootloader mode
-			if(m_management.EnterBootloaderMode() == ErrorCode.NO_ERROR)
+			if(m_management.EnterBootloaderMode() == ErrorCode.Success)
 			{
 				// Only pages not marked Clean are sent; the others are kept as they are.
 				pages	= m_bootloaderdata.Pages;
@@ -762,7 +761,7 @@ namespace Jalsavex.Manager.Controls
 
 				form.Show();
 				form.PrintMsg("Reading device version... ");
-				if(m_driver.GetStatus(ref status) ==	ErrorCode.NO_ERROR)
+				if(m_driver.GetStatus(out status) ==	ErrorCode.Success)
 				{
 					m_deviceinfo.FirmwareVersion = Convert.ToString(status.FirmwareVersion.Major) + "." +
 						Convert.ToString(status.FirmwareVersion.Minor) + "." +

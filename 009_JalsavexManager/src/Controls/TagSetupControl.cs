@@ -370,7 +370,7 @@ namespace Jalsavex.Manager.Controls {
       bool error = false;
 
       masterProgressForm.PrintMsg("Reading tag info... ");
-      if ((!error) && (m_driver.GetTagInfo(ref m_lastTagInfo) == ErrorCode.DM2_SUCCESS)) {
+      if ((!error) && (m_driver.GetTagInfo(out m_lastTagInfo) == ErrorCode.Success)) {
         masterProgressForm.PrintHeader("success. \r\n");
       } else {
         masterProgressForm.PrintError("failed. \r\n");;
@@ -392,7 +392,7 @@ namespace Jalsavex.Manager.Controls {
             blockstoRead /= 2;
           }
           masterProgressForm.PrintMsg("Reading block " + block + " to " + (block + blockstoRead - 1) + "... ");
-          if ((!error) && (m_driver.ReadBlocks(block, blockstoRead, ref blocks) == ErrorCode.DM2_SUCCESS)) {
+          if ((!error) && (m_driver.ReadBlocks(block, blockstoRead, out blocks) == ErrorCode.Success)) {
             masterProgressForm.PrintHeader("success.\r\n");
             foreach (Block blk in blocks) {
               foreach (byte dt in blk.Data) {
@@ -470,7 +470,7 @@ namespace Jalsavex.Manager.Controls {
         if (yesNoForm.ShowDialog() == DialogResult.No) {
           yesNoForm.Dispose();
           error = true;
-          return error;
+          return !error;
         }
         yesNoForm.Dispose();
       }
@@ -487,7 +487,7 @@ namespace Jalsavex.Manager.Controls {
           // Need to get m_cache so we know what to write
           ArrayList blocks = new ArrayList();          
           masterProgressForm.PrintMsg("Reading tag info... ");
-          if ((!error) && (m_driver.GetTagInfo(ref m_lastTagInfo) == ErrorCode.DM2_SUCCESS)) {
+          if ((!error) && (m_driver.GetTagInfo(out m_lastTagInfo) == ErrorCode.Success)) {
             masterProgressForm.PrintHeader("success. \r\n");
           } else {
             masterProgressForm.PrintError("failed. \r\n");;
@@ -505,7 +505,7 @@ namespace Jalsavex.Manager.Controls {
                 blockstoRead /= 2;
               }
               masterProgressForm.PrintMsg("Reading block " + block + " to " + (block + blockstoRead - 1) + "... ");
-              if ((!error) && (m_driver.ReadBlocks(block, blockstoRead, ref blocks) == ErrorCode.DM2_SUCCESS)) {
+              if ((!error) && (m_driver.ReadBlocks(block, blockstoRead, out blocks) == ErrorCode.Success)) {
                 masterProgressForm.PrintHeader("success.\r\n");
                 foreach (Block blk in blocks) {
                   foreach (byte dt in blk.Data) {
@@ -527,7 +527,7 @@ namespace Jalsavex.Manager.Controls {
         // Need to double check that the current tag is the same tag that the user read earlier
         if (!error && (m_lastTagInfo != null)) {
           TagInformation newInfo = new TagInformation();
-          if (m_driver.GetTagInfo(ref newInfo) == ErrorCode.DM2_SUCCESS) {
+          if (m_driver.GetTagInfo(out newInfo) == ErrorCode.Success) {
             bool same = true;
             if (newInfo.TagId.Length == m_lastTagInfo.TagId.Length) {
               for (int i = 0; i < newInfo.TagId.Length; ++i) {
@@ -587,7 +587,7 @@ namespace Jalsavex.Manager.Controls {
                 int toBlock = (int)blocksToWrite[blocksToWrite.Count - 1];
                 int count = toBlock - fromBlock + 1;
                 masterProgressForm.PrintMsg("Writing blocks " + fromBlock + " to " + toBlock + "... ");
-                if ((!error) && (m_driver.WriteBlocks(m_lastTagInfo.TagId, fromBlock, blockData.GetRange(fromBlock, count)) == ErrorCode.DM2_SUCCESS)) {
+                if ((!error) && (m_driver.WriteBlocks(m_lastTagInfo.TagId, fromBlock, blockData.GetRange(fromBlock, count)) == ErrorCode.Success)) {
                   masterProgressForm.PrintHeader("success.\r\n");
                 } else {
                   masterProgressForm.PrintError("failed.\r\n");;

@@ -579,7 +579,7 @@ namespace Jalsavex.Manager.Controls
             TagInformation info = new TagInformation();
             // The block size reported here drives the block counts below. If this fails, the
             // default of 4 is kept and the reads are skipped.
-            if ( !error && m_driver.GetTagInfo(out info) == ErrorCode.SUCCESS )
+            if ( !error && m_driver.GetTagInfo(out info) == ErrorCode.Success )
             {
                 progform.PrintHeader("success.\r\n");
 
@@ -613,7 +613,7 @@ namespace Jalsavex.Manager.Controls
 				blockstoread = BYTE_LENGTH_ID / bytesperblock;
 				if ( blockstoread < 1 )
 					blockstoread =  1;
-				if ( !error && m_driver.ReadBlocks(this.lastTagId, BLOCK_INDEX_ID, blockstoread, ref blocks) == ErrorCode.SUCCESS )
+				if ( !error && m_driver.ReadBlocks(this.lastTagId, BLOCK_INDEX_ID, blockstoread, out blocks) == ErrorCode.Success )
 				{
 					foreach(Block block in blocks )
 					{
@@ -632,7 +632,7 @@ namespace Jalsavex.Manager.Controls
 				blockstoread = BYTE_LENGTH_FIELD1 / bytesperblock;
 				if ( blockstoread < 1 )
 					blockstoread =  1;
-				if ( !error && m_driver.ReadBlocks(this.lastTagId, BLOCK_INDEX_FIELD1, blockstoread, ref blocks) == ErrorCode.SUCCESS )
+				if ( !error && m_driver.ReadBlocks(this.lastTagId, BLOCK_INDEX_FIELD1, blockstoread, out blocks) == ErrorCode.Success )
 				{
 					foreach(Block block in blocks )
 					{
@@ -651,7 +651,7 @@ namespace Jalsavex.Manager.Controls
 				blockstoread = BYTE_LENGTH_FIELD2 / bytesperblock;
 				if ( blockstoread < 1 )
 					blockstoread =  1;
-				if ( !error && m_driver.ReadBlocks(this.lastTagId, BLOCK_INDEX_FIELD2, blockstoread, ref blocks) == ErrorCode.SUCCESS )
+				if ( !error && m_driver.ReadBlocks(this.lastTagId, BLOCK_INDEX_FIELD2, blockstoread, out blocks) == ErrorCode.Success )
 				{
 					foreach(Block block in blocks )
 					{
@@ -754,7 +754,7 @@ namespace Jalsavex.Manager.Controls
 				progform.PrintMsg("Reading tag info... ");
 				TagInformation info = new TagInformation();
 				// The write goes to the tag ID from the last read, not to whatever tag is nearest.
-				if ( !error && m_driver.GetTagInfo(this.lastTagId, out info) == ErrorCode.SUCCESS )
+				if ( !error && m_driver.GetTagInfo(this.lastTagId, out info) == ErrorCode.Success )
 				{
 					progform.PrintHeader("success.\r\n");
 
@@ -777,7 +777,7 @@ namespace Jalsavex.Manager.Controls
 				// null tag id to write to any tag in reader
 				byte[] nulltagid = new byte[8];
 				progform.PrintMsg("Writing image info... ");
-				if ( !error && m_driver.WriteBlock(this.lastTagId, BLOCK_INDEX_ID, ablock) == ErrorCode.SUCCESS )
+				if ( !error && m_driver.WriteBlock(this.lastTagId, BLOCK_INDEX_ID, ablock) == ErrorCode.Success )
 				{
 					progform.PrintHeader("success.\r\n");
 				}
@@ -805,7 +805,7 @@ namespace Jalsavex.Manager.Controls
 				}
 
 				progform.PrintMsg("Writing first field... ");
-				if ( !error && m_driver.WriteBlocks(this.lastTagId, BLOCK_INDEX_FIELD1, blocks) == ErrorCode.SUCCESS )
+				if ( !error && m_driver.WriteBlocks(this.lastTagId, BLOCK_INDEX_FIELD1, blocks) == ErrorCode.Success )
 				{
 					progform.PrintHeader("success.\r\n");
 				}
@@ -829,7 +829,7 @@ namespace Jalsavex.Manager.Controls
 					k += bytesperblock;
 				}
 				progform.PrintMsg("Writing second field... ");
-				if ( !error && m_driver.WriteBlocks(this.lastTagId, BLOCK_INDEX_FIELD2, blocks) == ErrorCode.SUCCESS )
+				if ( !error && m_driver.WriteBlocks(this.lastTagId, BLOCK_INDEX_FIELD2, blocks) == ErrorCode.Success )
 				{
 					progform.PrintHeader("success.\r\n");
 				}

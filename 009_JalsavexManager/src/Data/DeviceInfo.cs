@@ -18,8 +18,8 @@ namespace Jalsavex.Manager.Data
 		static DeviceInfo m_instance = null;
 
 		RFIDProtocol m_rfidprotocol = 0;
-		ConnectedOpMode m_ConnectedMode = ConnectedOpMode.NoConnection;
-		DisconnectedOpMode m_disConnectedMode = DisconnectedOpMode.OnAppTriggerNoBuzz;
+		ConnectedOpMode m_ConnectedMode = ConnectedOpMode.NORMAL;
+		DisconnectedOpMode m_disConnectedMode = DisconnectedOpMode.TAG_VERIFY;
 
 		// Device info
 		DateTime m_datetime = DateTime.MinValue;
@@ -74,7 +74,7 @@ namespace Jalsavex.Manager.Data
 			PIN = "0000";
 			DeviceTimeout = 5;
 			RfidTimeout = 4;	
-			RfidProtocol = RFIDProtocol.Any;	
+			RfidProtocol = RFIDProtocol.ISO15693;	
 			BuzzerEnabled = true;	
 		}
 

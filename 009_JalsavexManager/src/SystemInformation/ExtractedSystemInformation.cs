@@ -265,7 +265,7 @@ namespace Jalsavex.Manager.SystemInformation
                 }
             }
 
-            RegistryKey localMachine = Registry.LocalMachine;
+            RegistryKey localMachine = Microsoft.Win32.Registry.LocalMachine;
             // This requires the key and its Dll_Name value to exist.
             RegistryKey k = localMachine.OpenSubKey(@"SOFTWARE\Baracoda\BM_Dll");
             bt.Baracoda.RegistryKey = k.GetValue("Dll_Name").ToString();
