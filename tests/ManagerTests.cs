@@ -154,6 +154,15 @@ namespace Tests
             Ui.Click(form, "btnConnect_Click");
             Assert.True(Ui.WaitFor(() => Text(form, "lblStatus") == "Disconnected"));
             Assert.Equal("Connect", Text(form, "btnConnect"));
+
+            // With Auto-connect the stack makes the connection; disconnecting turns it off again.
+            Ui.Run(() => Ui.Control<CheckBox>(form, "chkAutoconnect").Checked = true);
+            Ui.Click(form, "btnConnect_Click");
+            Assert.True(Ui.WaitFor(() => Text(form, "btnConnect") == "Disconnect"));
+            Ui.Click(form, "btnConnect_Click");
+            Assert.True(Ui.WaitFor(() => !f.Connected));
+            Ui.Run(() => Ui.Control<CheckBox>(form, "chkAutoconnect").Checked = false);
+            Assert.False(Ui.Run(() => Registry.GetInstance().Autoconnect));
         }
 
         [Fact]
