@@ -104,10 +104,21 @@ namespace Tests
         /// <summary>Answers the message box that opens next, and gives its text.</summary>
         public static string DismissMessageBox(DialogResult answer = DialogResult.OK)
         {
-            Form box = WaitForForm("MessageBoxForm");
-            if (box == null) return null;
-            string text = Run(() => (string)Get(box, "msgbox_text"));
-            Answer(box, answer);
+            return Dismiss("MessageBoxForm", box => (string)Get(box, "msgbox_text"), answer);
+        }
+
+        /// <summary>Answers the Manager's own message form (MessageForm, YesNoForm) that opens next, and gives its text.</summary>
+        public static string DismissForm(string typeName, DialogResult answer = DialogResult.OK)
+        {
+            return Dismiss(typeName, form => Control<Label>(form, "lblMessage").Text, answer);
+        }
+
+        static string Dismiss(string typeName, Func<Form, string> message, DialogResult answer)
+        {
+            Form form = WaitForForm(typeName);
+            if (form == null) return null;
+            string text = Run(() => message(form));
+            Answer(form, answer);
             return text;
         }
 
@@ -122,16 +133,6 @@ namespace Tests
                 Control<ComboBox>(dialog, "fileNameComboBox").Text = path;
                 Call(dialog, "OnClickOpenSaveButton", null, EventArgs.Empty);
             });
-        }
-
-        /// <summary>Answers the Manager's own message form (MessageForm, YesNoForm) that opens next, and gives its text.</summary>
-        public static string DismissForm(string typeName, DialogResult answer = DialogResult.OK)
-        {
-            Form form = WaitForForm(typeName);
-            if (form == null) return null;
-            string text = Run(() => Control<Label>(form, "lblMessage").Text);
-            Answer(form, answer);
-            return text;
         }
     }
 }

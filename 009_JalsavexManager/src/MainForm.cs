@@ -114,12 +114,14 @@ namespace Jalsavex.Manager
 			// btnFirmware, btnTest, btnTagSetup
 			// 
 			Button[] screenButtons = { this.btnFirmware, this.btnTest, this.btnTagSetup };
+			Control[] screens = { this.firmwareControl, this.testControl, this.tagSetupControl };
 			string[] screenNames = { "Firmware Update", "Asset Demo", "Tag Configuration" };
 			for (int i = 0; i < screenButtons.Length; i++)
 			{
 				screenButtons[i].BackColor = System.Drawing.Color.FromArgb(((System.Byte)(199)), ((System.Byte)(207)), ((System.Byte)(230)));
 				screenButtons[i].Location = new System.Drawing.Point(208 + i * 128, 8);
 				screenButtons[i].Size = new System.Drawing.Size(120, 24);
+				screenButtons[i].Tag = screens[i];
 				screenButtons[i].Text = screenNames[i];
 				screenButtons[i].Click += new System.EventHandler(this.screenButton_Click);
 			}
@@ -282,8 +284,7 @@ namespace Jalsavex.Manager
 
 		private void screenButton_Click(object sender, System.EventArgs e)
 		{
-			Control[] screens = { firmwareControl, testControl, tagSetupControl };
-			ShowScreen(screens[Array.IndexOf(new object[] { btnFirmware, btnTest, btnTagSetup }, sender)]);
+			ShowScreen((Control)((Button)sender).Tag);
 		}
 
 		#region My Devices
@@ -329,7 +330,8 @@ namespace Jalsavex.Manager
 			btnSearch.Text = "Searching...";
 			if (!m_registry.IDBlueDriver.StartDeviceSearch())
 			{
-				m_driver_OnSearchComplete();
+				btnSearch.Text = "Search";
+				btnSearch.Enabled = true;
 				new MessageForm(this, "The search for devices could not start.").ShowDialog();
 			}
 		}

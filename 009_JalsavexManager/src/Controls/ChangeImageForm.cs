@@ -17,41 +17,25 @@ namespace Jalsavex.Manager.Controls
 		private System.Windows.Forms.Button btnOk;
 		private System.Windows.Forms.Button btnCancel;
 
+		private ArrayList m_assets;
+
+		/// <summary>
+		/// The list shows the assets' IDs in the order of the assets.
+		/// </summary>
 		public ChangeImageForm(ArrayList assets)
 		{
 			InitializeComponent();
 
+			m_assets = assets;
 			foreach (Asset asset in assets)
 			{
-				lstAssets.Items.Add(new AssetItem(asset));
+				lstAssets.Items.Add(asset.ID);
 			}
 		}
 
 		public Asset SelectedAsset
 		{
-			get
-			{
-				AssetItem item = lstAssets.SelectedItem as AssetItem;
-				return item == null ? null : item.Asset;
-			}
-		}
-
-		/// <summary>
-		/// A list entry shown by the asset's ID.
-		/// </summary>
-		private class AssetItem
-		{
-			public readonly Asset Asset;
-
-			public AssetItem(Asset asset)
-			{
-				Asset = asset;
-			}
-
-			public override string ToString()
-			{
-				return Asset.ID;
-			}
+			get { return lstAssets.SelectedIndex < 0 ? null : (Asset)m_assets[lstAssets.SelectedIndex]; }
 		}
 
 		private void lstAssets_SelectedIndexChanged(object sender, System.EventArgs e)

@@ -74,9 +74,14 @@ namespace Jalsavex.Manager.Controls
 				ShowProtocol();
 		}
 
+		/// <summary>
+		/// Only the control on the screen shown asks the reader; another is brought up to date
+		/// when it is shown.
+		/// </summary>
 		private void m_registry_ConnectedChanged(object sender, EventArgs e)
 		{
-			ShowProtocol();
+			if (Visible)
+				ShowProtocol();
 		}
 
 		private void ShowProtocol()
