@@ -175,6 +175,11 @@ namespace Tests
         [Fact]
         public void CopyThenPasteReplacesTheSelectedBytes()
         {
+            // With nothing copied, paste does nothing.
+            Ui.Run(() => { Clipboard.Clear(); hex.SetSelection(40, 3); });
+            Ctrl(Keys.V);
+            Assert.Equal(new byte[] { 40, 41, 42 }, Bytes(40, 3));
+
             Ui.Run(() => hex.SetSelection(2, 3));
             Ctrl(Keys.C);
             Ui.Run(() => hex.SetSelection(40, 3));

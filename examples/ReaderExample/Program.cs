@@ -2,6 +2,7 @@
 // line and prints what the reader holds.
 //   ReaderExample Serial <COM port number>
 //   ReaderExample Bluetooth <reader address> <PIN>
+//   ReaderExample Franson <reader address> <PIN>
 using System;
 using System.Threading;
 using System.Windows.Forms;
@@ -16,14 +17,25 @@ namespace ReaderExample
         {
             if (args.Length < 2)
             {
-                Console.Error.WriteLine("usage: ReaderExample Serial <port> | Bluetooth <address> <pin>");
+                Console.Error.WriteLine("usage: ReaderExample Serial <port> | Bluetooth <address> <pin> | Franson <address> <pin>");
                 return 2;
             }
             IDBlueConnectionMethod method = (IDBlueConnectionMethod)Enum.Parse(typeof(IDBlueConnectionMethod), args[0], true);
             // As in a WinForms application, the library is created on the thread that runs the
             // message loop (its hidden form raises some events there); the work runs beside it.
             int result = 1;
-            using (IDBlueNET reader = new IDBlueNET(method))
+            IDBlueNET reader;
+            try
+            {
+                reader = new IDBlueNET(method);
+            }
+            catch (IDBlueInitException e)
+            {
+                // The connection method could not start (the Franson stack refuses without a licence).
+                Console.Error.WriteLine(e.InnerException != null ? e.InnerException.Message : e.Message);
+                return 1;
+            }
+            using (reader)
             {
                 Thread work = new Thread(() =>
                 {

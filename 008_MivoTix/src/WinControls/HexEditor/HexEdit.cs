@@ -1021,6 +1021,7 @@ namespace MivoTix.WinControls.HexEditor
 		public void Paste()
 		{
 			IDataObject idata = Clipboard.GetDataObject();
+			if (idata == null) return;
 			if (idata.GetDataPresent(typeof(byte[])) == true)
 			{
 				byte[] buffer = (byte[]) idata.GetData(typeof(byte[]));
@@ -1036,6 +1037,7 @@ namespace MivoTix.WinControls.HexEditor
 		public void Paste(Encoding encode)
 		{
 			IDataObject idata = Clipboard.GetDataObject();
+			if (idata == null) return;
 			if (idata.GetDataPresent(DataFormats.Text) == true)
 			{
 				string s = idata.GetData(DataFormats.Text).ToString();
