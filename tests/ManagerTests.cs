@@ -187,7 +187,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Firmware_that_is_bad_or_for_other_hardware_is_refused()
+        public void Firmware_that_is_bad_older_or_for_other_hardware_is_refused()
         {
             Control screen = Screen("firmwareControl", "btnFirmware");
             Ui.Post(() => Ui.Call(screen, "btnBrowse_Click", null, EventArgs.Empty));
@@ -202,6 +202,15 @@ namespace Tests
             Ui.DismissMessageBox(DialogResult.Yes);
             Assert.StartsWith("This firmware file was made for another hardware", Ui.DismissMessageBox(DialogResult.No));
             Assert.Equal("Error: Firmware file contains incompatible hardware version", Ui.DismissForm("MessageForm"));
+
+            // Older than the reader's 2.1.5: the question comes, and No uploads nothing.
+            Ui.Post(() => Ui.Call(screen, "btnBrowse_Click", null, EventArgs.Empty));
+            Ui.ChooseFile(PocketManagerTests.WriteIbf(f.Sim.HardwareVersion, new Version(2, 0, 9)));
+            Assert.True(Ui.WaitFor(() => Text(screen, "txtFileFirmwareVersion") == "2.0.9"));
+            Ui.Post(() => Ui.Call(screen, "button1_Click", null, EventArgs.Empty));
+            Ui.DismissMessageBox(DialogResult.Yes);
+            Assert.StartsWith("The device has newer firmware", Ui.DismissMessageBox(DialogResult.No));
+            Assert.Equal("Error: Firmware file contains older firmware version", Ui.DismissForm("MessageForm"));
             Assert.Equal(uploads, f.Sim.FirmwareUploads);
             Assert.True(f.Connected);
         }

@@ -168,10 +168,15 @@ namespace Tests
             Assert.Equal(uploads + 1, f.Sim.FirmwareUploads);
             Assert.Equal(0xA5, f.Sim.FirmwarePages[1][5]);
             Assert.True(Ui.WaitFor(() => !f.Connected));
+
+            // Upload again with the link gone: refused, and Load and Upload can be used again.
+            Ui.Post(() => Ui.Call(form, "btnUploadFirmware_Click", null, EventArgs.Empty));
+            Assert.StartsWith("Error: ", Ui.DismissMessageBox());
+            Assert.True(Ui.Run(() => Ui.Control<Button>(form, "btnSelectFirmware").Enabled && Ui.Control<Button>(form, "btnUploadFirmware").Enabled));
         }
 
         [Fact]
-        public void Firmware_that_does_not_fit_is_refused()
+        public void Firmware_that_does_not_fit_or_is_older_is_refused()
         {
             LoadFirmware(WriteIbf(1, f.Sim.Firmware, ":2001"));
             Assert.NotNull(Ui.DismissMessageBox());
@@ -180,6 +185,14 @@ namespace Tests
             Ui.Post(() => Ui.Call(form, "btnUploadFirmware_Click", null, EventArgs.Empty));
             Assert.StartsWith("This firmware may be incompatible", Ui.DismissMessageBox(DialogResult.No));
             Assert.True(Ui.Run(() => Ui.Control<Button>(form, "btnUploadFirmware").Enabled));
+
+            // Older than the reader's 2.1.5: the question comes, and No uploads nothing.
+            LoadFirmware(WriteIbf(f.Sim.HardwareVersion, new Version(2, 1, 4)));
+            int uploads = f.Sim.FirmwareUploads;
+            Ui.Post(() => Ui.Call(form, "btnUploadFirmware_Click", null, EventArgs.Empty));
+            Assert.StartsWith("The firmware on the device is newer", Ui.DismissMessageBox(DialogResult.No));
+            Assert.True(Ui.Run(() => Ui.Control<Button>(form, "btnUploadFirmware").Enabled));
+            Assert.Equal(uploads, f.Sim.FirmwareUploads);
             Assert.True(f.Connected);
         }
     }

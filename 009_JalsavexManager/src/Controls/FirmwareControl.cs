@@ -453,19 +453,18 @@ namespace Jalsavex.Manager.Controls
 			IDBlueStatus deviceversion = new IDBlueStatus();
 			if(m_driver.GetStatus(out deviceversion) ==	ErrorCode.Success)
 			{
-				// The minor versions are compared only when the file's major version is not newer
-				// than the device's. A file with a higher major version never gets this warning.
-				if(m_bootloaderdata.Firmware.MajorVersion <= deviceversion.FirmwareVersion.Major)
+				// The file's MinorVersion packs the minor version (high byte) and the build (low
+				// byte); the file's major.minor.build is compared with the device's version.
+				Version fileversion = new Version(m_bootloaderdata.Firmware.MajorVersion,
+					m_bootloaderdata.Firmware.MinorVersion >> 8 & 0xFF, m_bootloaderdata.Firmware.MinorVersion & 0xFF);
+				if(fileversion < deviceversion.FirmwareVersion)
 				{
-					if(m_bootloaderdata.Firmware.MinorVersion < deviceversion.FirmwareVersion.Minor)
-					{
-						string msg		= resources.GetString("FW_OLDER");
-						DialogResult ret= MessageBox.Show(msg,"Newer Firmware on Device",MessageBoxButtons.YesNo,MessageBoxIcon.Warning);
+					string msg		= resources.GetString("FW_OLDER");
+					DialogResult ret= MessageBox.Show(msg,"Newer Firmware on Device",MessageBoxButtons.YesNo,MessageBoxIcon.Warning);
 
-						if(ret == DialogResult.No)
-						{
-							throw new Exception("Firmware file contains older firmware version");
-						}
+					if(ret == DialogResult.No)
+					{
+						throw new Exception("Firmware file contains older firmware version");
 					}
 				}
 				// A hardware mismatch only asks the user. Answering Yes writes the firmware

@@ -765,12 +765,12 @@ namespace IDBlueDemo
 				
 				ErrorCode ec = idblue.GetStatus(out Status);
 
-				// This early return leaves btnSelectFirmware and btnUploadFirmware disabled until
-				// another firmware file is loaded.
+				// The buttons disabled above are turned back on, as no bootloader event will fire.
 				if(ec != ErrorCode.Success)
 				{
 					MessageBox.Show("Failed to read device version information");
-					
+					btnSelectFirmware.Enabled = true;
+					btnUploadFirmware.Enabled = true;
 					return;
 				}
 
@@ -792,9 +792,9 @@ namespace IDBlueDemo
 					}
 				}
 
-				// The file version is built as Major.Minor.0.0, so the device firmware version is
-				// compared against it with the build and revision parts set to zero.
-				if(Status.FirmwareVersion > new Version(m_BootLoader.Data.ibf.MajorVersion, m_BootLoader.Data.ibf.MinorVersion,0,0 ))
+				// The file's MinorVersion packs the minor version and the build (as shown when it
+				// is loaded), so its major.minor.build is compared with the device's version.
+				if(Status.FirmwareVersion > new Version(m_BootLoader.Data.ibf.MajorVersion, (m_BootLoader.Data.ibf.MinorVersion >> 8) & 0xFF, m_BootLoader.Data.ibf.MinorVersion & 0xFF))
 				{
 					DialogResult dlg = MessageBox.Show("The firmware on the device is newer. Revert to an earlier version?", "Firmware warning", 
 						MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2 );
@@ -815,6 +815,8 @@ namespace IDBlueDemo
 			catch(Exception ex)
 			{
 				MessageBox.Show("Error: " + ex.Message);
+				btnSelectFirmware.Enabled = true;
+				btnUploadFirmware.Enabled = true;
 			}
 
 		}
