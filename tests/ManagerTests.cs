@@ -11,17 +11,17 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The desktop Manager's main window, its store in a folder of its own, with a simulated reader in range.</summary>
+    /// <summary>The desktop Manager's main window, its store in a folder of its own, with two simulated readers in range.</summary>
     public sealed class ManagerFixture : IDisposable
     {
-        public const string Address = "00:11:22:33:44:99";
-        public readonly SimulatedReader Sim = new SimulatedReader("Desk Reader", "0000");
+        public const string Address = "00:11:22:33:44:99", Address2 = "00:11:22:33:44:9A";
+        public readonly SimulatedReader Sim = new SimulatedReader("Desk Reader", "0000"), Sim2 = new SimulatedReader("Second Reader", "0000");
         public readonly Form Form;
 
         public ManagerFixture()
         {
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "manager" + Guid.NewGuid().ToString("N")));
-            Environment.SetEnvironmentVariable("BM_DLL_READERS", Address + "=" + Sim.Start(0));
+            Environment.SetEnvironmentVariable("BM_DLL_READERS", Address + "=" + Sim.Start(0) + "," + Address2 + "=" + Sim2.Start(0));
             // The asset demo's pictures lie beside the program, here the test host.
             foreach (string image in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "images")))
                 File.Copy(image, Path.Combine(Registry.ImagePath, Path.GetFileName(image)), true);
@@ -33,7 +33,7 @@ namespace Tests
             get { return Ui.Run(() => Registry.GetInstance().Connected); }
         }
 
-        /// <summary>Finds the reader with My Devices' search, selects it and connects.</summary>
+        /// <summary>Finds the readers with My Devices' search, selects the first and connects.</summary>
         public void Connect()
         {
             if (Connected) return;
@@ -41,7 +41,7 @@ namespace Tests
             if (Ui.Run(() => devices.Items.Count) == 0)
             {
                 Ui.Click(Form, "btnSearch_Click");
-                Assert.True(Ui.WaitFor(() => devices.Items.Count == 1));
+                Assert.True(Ui.WaitFor(() => devices.Items.Count == 2));
             }
             Ui.Run(() => devices.Items[0].Selected = true);
             Ui.Click(Form, "btnConnect_Click");
@@ -55,6 +55,7 @@ namespace Tests
             Ui.WaitFor(() => !Registry.GetInstance().Connected);
             Ui.Run(() => Form.Close());
             Sim.Dispose();
+            Sim2.Dispose();
         }
     }
 
@@ -133,8 +134,11 @@ namespace Tests
             Assert.Equal(new[] { "Desk Reader", ManagerFixture.Address }, Ui.Run(() => devices.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text).ToArray()));
             Assert.Contains("<BDAddr>" + ManagerFixture.Address + "</BDAddr>", File.ReadAllText(file));
 
-            Ui.Run(() => devices.Items[0].Selected = true);
-            Ui.Click(form, "btnRemove_Click");
+            for (int i = 0; i < 2; i++)
+            {
+                Ui.Run(() => devices.Items[0].Selected = true);
+                Ui.Click(form, "btnRemove_Click");
+            }
             Assert.Equal(0, Ui.Run(() => devices.Items.Count));
             Assert.DoesNotContain("BDAddr", File.ReadAllText(file));
             Assert.Null(Ui.Run(() => Registry.GetInstance().SelectedDevice));
@@ -155,13 +159,16 @@ namespace Tests
             Assert.True(Ui.WaitFor(() => Text(form, "lblStatus") == "Disconnected"));
             Assert.Equal("Connect", Text(form, "btnConnect"));
 
-            // With Auto-connect the stack makes the connection; disconnecting turns it off again.
-            Ui.Run(() => Ui.Control<CheckBox>(form, "chkAutoconnect").Checked = true);
+            // With Auto-connect the stack makes the connection, to a reader never connected to
+            // before; disconnecting turns it off again.
+            ListView devices = Ui.Control<ListView>(form, "lvDevices");
+            Ui.Run(() => { devices.Items[1].Selected = true; Ui.Control<CheckBox>(form, "chkAutoconnect").Checked = true; });
             Ui.Click(form, "btnConnect_Click");
             Assert.True(Ui.WaitFor(() => Text(form, "btnConnect") == "Disconnect"));
+            Assert.True(f.Sim2.Connected && !f.Sim.Connected);
             Ui.Click(form, "btnConnect_Click");
             Assert.True(Ui.WaitFor(() => !f.Connected));
-            Ui.Run(() => Ui.Control<CheckBox>(form, "chkAutoconnect").Checked = false);
+            Ui.Run(() => { devices.Items[0].Selected = true; Ui.Control<CheckBox>(form, "chkAutoconnect").Checked = false; });
             Assert.False(Ui.Run(() => Registry.GetInstance().Autoconnect));
         }
 
@@ -314,13 +321,18 @@ namespace Tests
         }
 
         [Fact]
-        public void The_protocol_chosen_on_a_screen_is_set_on_the_reader()
+        public void The_protocol_chosen_on_a_screen_is_set_on_the_reader_and_read_with()
         {
             Control screen = Screen("tagSetupControl", "btnTagSetup");
             ComboBox protocol = Ui.Control<ComboBox>(Ui.Control<Control>(screen, "rfidProtocolControl1"), "cmbProtocol");
             Assert.Equal("ISO15693", Ui.Run(() => protocol.SelectedItem));
             Ui.Run(() => protocol.SelectedItem = "TAGIT");
             Assert.Equal(2, f.Sim.Session.Protocol);
+            // A Tag-it tag reads at once, with its 8 blocks.
+            f.Sim.PresentTag(new byte[] { 0xA1, 0xB2, 0xC3, 0xD4 }, 2);
+            f.Sim.PressTrigger();
+            Assert.True(Ui.WaitFor(() => Text(screen, "txtTagID") == "A1B2C3D4"), Text(screen, "txtTagID"));
+            Assert.Equal("8", Text(screen, "txtBlockCount"));
             Ui.Run(() => protocol.SelectedItem = "ISO15693");
             Assert.Equal(1, f.Sim.Session.Protocol);
         }

@@ -24,7 +24,7 @@ int PostMessage(void *hwnd, unsigned int message, void *wParam, void *lParam);
 #define GET_PIN 0x41
 #define GET_NAME 0x43
 
-typedef struct { unsigned char bda[6]; char host[64]; int port; char name[256]; int found; int bonded; } reader;
+typedef struct { unsigned char bda[6]; char host[64]; int port; char name[256]; int found; int bonded; char pin[17]; } reader;
 
 static reader readers[MAX_READERS];
 static int readerCount;
@@ -150,6 +150,7 @@ int NET_Bond(unsigned char *bda, const unsigned short *pin)
     if (r == NULL || (fd = pair(r, p)) < 0) return 0;
     close(fd);
     r->bonded = 1;
+    strcpy(r->pin, p);
     return 1;
 }
 
@@ -267,6 +268,18 @@ int NET_Disconnect(void)
 {
     pthread_mutex_lock(&lock);
     drop();
+    pthread_mutex_unlock(&lock);
+    return 0;
+}
+
+/* The peer that auto-connect connects to, with the PIN of its bond. */
+int NET_SetPeerAddr(unsigned char *bda)
+{
+    reader *r = find(bda);
+    if (r == NULL) return 1;
+    pthread_mutex_lock(&lock);
+    memcpy(peer, bda, 6);
+    strcpy(peerPin, r->pin);
     pthread_mutex_unlock(&lock);
     return 0;
 }

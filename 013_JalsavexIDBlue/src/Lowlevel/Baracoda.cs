@@ -79,6 +79,13 @@ namespace Jalsavex.IDBlue.Lowlevel
 		public bool AutoConnect(bool enabled)
 		{
 			int result = 0;
+			if (enabled)
+			{
+				// The stack auto-connects to its peer with the link of a bond, so the device is
+				// bonded with its PIN and made the peer first.
+				BaracodaAccess.Bond(this.DeviceAddress, CurrentPinCode);
+				BaracodaAccess.SetPeerAddr(this.DeviceAddress);
+			}
 			result = BaracodaAccess.Autoconnect(enabled);
 			if (result == 0)
 			{

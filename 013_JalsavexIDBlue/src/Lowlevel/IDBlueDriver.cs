@@ -1296,9 +1296,10 @@ namespace Jalsavex.IDBlue.Lowlevel {
 
         internal bool AutoConnect(bool op) {
             if (_bluetooth != null) {
-                // The stored device address is handed to the stack first, because auto-connect
-                // targets that address.
+                // The stored device address and the PIN are handed to the stack first, because
+                // auto-connect targets that device.
                 _bluetooth.DeviceAddress = DeviceAddress;
+                _bluetooth.CurrentPinCode = this.pinCode;
                 if(_bluetooth.AutoConnect(op)) {
                     return true;
                 }
@@ -2144,6 +2145,8 @@ namespace Jalsavex.IDBlue.Lowlevel {
                     throw new IDBluePropertyErrorException("RfidProtocol",
                         "Could not set value of property to: " + value);
                 }
+                // As in SetProtocol, the handler follows once the device has acknowledged.
+                SetProtocolHandler(value);
             }
         }
 
