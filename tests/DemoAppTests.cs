@@ -1,5 +1,7 @@
 using System;
+using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Jalsavex.IDBlue;
@@ -88,6 +90,14 @@ namespace Tests
             Assert.Equal("Laptop", Text("typeTextBox"));
             Assert.Equal("Engineering", Ui.Run(() => Ui.Control<ComboBox>(form, "cmbDept").SelectedItem));
             Assert.Equal("prin", Ui.Run(() => Ui.Get(form, "currentImageName")));
+            // The picture reaches the screen (Mono draws no CenterImage picture of the box's exact size).
+            PictureBox box = Ui.Control<PictureBox>(form, "assetPictureBox");
+            Assert.True(Ui.WaitFor(() =>
+            {
+                Bitmap shot = new Bitmap(box.Width, box.Height);
+                using (Graphics g = Graphics.FromImage(shot)) g.CopyFromScreen(box.PointToScreen(Point.Empty), Point.Empty, box.Size);
+                return Enumerable.Range(0, shot.Width * shot.Height).Count(i => shot.GetPixel(i % shot.Width, i / shot.Width).GetBrightness() < 0.9f) > 100;
+            }), "the asset picture was not drawn");
         }
 
         [Fact]

@@ -685,7 +685,7 @@ namespace IDBlueDemo
       //lblQuestionMark
       this.lblQuestionMark.Font = new System.Drawing.Font("Tahoma", 60, System.Drawing.FontStyle.Bold);
       this.lblQuestionMark.Location = new System.Drawing.Point(00, 8);
-      this.lblQuestionMark.Size = new System.Drawing.Size(112, 88);
+      this.lblQuestionMark.Size = new System.Drawing.Size(112, 96);
       this.lblQuestionMark.Text = "?";
       this.lblQuestionMark.TextAlign = System.Drawing.ContentAlignment.TopCenter;
 

@@ -27,7 +27,7 @@ class Program
 		};
 		Panel top = new Panel();
 		top.Dock = DockStyle.Top;
-		top.Height = pattern.Height;
+		top.Height = find.Height;
 		pattern.Dock = DockStyle.Fill;
 		top.Controls.Add(pattern);
 		top.Controls.Add(find);

@@ -431,14 +431,14 @@ namespace IDBlueDemo
 			// btnGetIDBlueTime
 			// 
 			this.btnGetIDBlueTime.Location = new System.Drawing.Point(112, 56);
-			this.btnGetIDBlueTime.Size = new System.Drawing.Size(112, 20);
+			this.btnGetIDBlueTime.Size = new System.Drawing.Size(112, 22);
 			this.btnGetIDBlueTime.Text = "Get IDBlue Time";
 			this.btnGetIDBlueTime.Click += new System.EventHandler(this.btnGetIDBlueTime_Click);
 			// 
 			// btnSystemTime
 			// 
 			this.btnSystemTime.Location = new System.Drawing.Point(8, 56);
-			this.btnSystemTime.Size = new System.Drawing.Size(88, 20);
+			this.btnSystemTime.Size = new System.Drawing.Size(88, 22);
 			this.btnSystemTime.Text = "System Time";
 			this.btnSystemTime.Click += new System.EventHandler(this.btnSystemTime_Click);
 			// 
@@ -458,7 +458,7 @@ namespace IDBlueDemo
 			// btnUpdateToIDBlue
 			// 
 			this.btnUpdateToIDBlue.Location = new System.Drawing.Point(112, 80);
-			this.btnUpdateToIDBlue.Size = new System.Drawing.Size(112, 20);
+			this.btnUpdateToIDBlue.Size = new System.Drawing.Size(112, 22);
 			this.btnUpdateToIDBlue.Text = "Set IDBlue Time";
 			this.btnUpdateToIDBlue.Click += new System.EventHandler(this.btnUpdateToIDBlue_Click);
 			// 
