@@ -70,12 +70,15 @@ namespace Tests
         [Fact]
         public void TypingInHexAndInAsciiOverwritesTheByteAtTheClick()
         {
+            // A click is a press and a release: a pointer move from X while pressed would drag.
             Mouse("OnMouseDown", Cell(1));
+            Mouse("OnMouseUp", Cell(1));
             Assert.Equal(1, Ui.Run(() => hex.CaretPosition));
             Type("4aG1");
             Assert.Equal(new byte[] { 0, 0x4A, 0x12, 3 }, Bytes(0, 4));
 
             Mouse("OnMouseDown", Cell(20, ascii: true));
+            Mouse("OnMouseUp", Cell(20, ascii: true));
             Type("Z!");
             Assert.Equal(Encoding.ASCII.GetBytes("Z!"), Bytes(20, 2));
         }
