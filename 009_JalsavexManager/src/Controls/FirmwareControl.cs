@@ -334,9 +334,7 @@ namespace Jalsavex.Manager.Controls
 					form.PrintHeader("success\r\n");
 
 					//display loaded firmware version info
-					txtFileFirmwareVersion.Text =	m_bootloaderdata.Firmware.MajorVersion.ToString()	+ "." +
-													Convert.ToString(m_bootloaderdata.Firmware.MinorVersion >> 8 & 0xFF) + "." +
-													Convert.ToString(m_bootloaderdata.Firmware.MinorVersion & 0xFF) ;
+					txtFileFirmwareVersion.Text =	m_bootloaderdata.Firmware.Version.ToString();
 
 					txtFileHardwareVersion.Text =	Convert.ToString(m_bootloaderdata.Firmware.HardwareVersion);
 				}
@@ -453,11 +451,8 @@ namespace Jalsavex.Manager.Controls
 			IDBlueStatus deviceversion = new IDBlueStatus();
 			if(m_driver.GetStatus(out deviceversion) ==	ErrorCode.Success)
 			{
-				// The file's MinorVersion packs the minor version (high byte) and the build (low
-				// byte); the file's major.minor.build is compared with the device's version.
-				Version fileversion = new Version(m_bootloaderdata.Firmware.MajorVersion,
-					m_bootloaderdata.Firmware.MinorVersion >> 8 & 0xFF, m_bootloaderdata.Firmware.MinorVersion & 0xFF);
-				if(fileversion < deviceversion.FirmwareVersion)
+				// The file's major.minor.build is compared with the device's version.
+				if(m_bootloaderdata.Firmware.Version < deviceversion.FirmwareVersion)
 				{
 					string msg		= resources.GetString("FW_OLDER");
 					DialogResult ret= MessageBox.Show(msg,"Newer Firmware on Device",MessageBoxButtons.YesNo,MessageBoxIcon.Warning);

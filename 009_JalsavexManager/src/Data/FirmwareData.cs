@@ -170,5 +170,14 @@ namespace Jalsavex.Manager.Data
         public int MajorVersion;
         [XmlElementAttribute("MinorVersion", typeof(int))]
         public int MinorVersion;    
+
+        /// <summary>
+        /// major.minor.build: MinorVersion packs the minor version (high byte) and the build (low
+        /// byte), so MajorVersion 2 with MinorVersion 0x0103 is 2.1.3.
+        /// </summary>
+        public Version Version
+        {
+            get { return new Version(MajorVersion, MinorVersion >> 8 & 0xFF, MinorVersion & 0xFF); }
+        }
     }
 }

@@ -792,9 +792,8 @@ namespace IDBlueDemo
 					}
 				}
 
-				// The file's MinorVersion packs the minor version and the build (as shown when it
-				// is loaded), so its major.minor.build is compared with the device's version.
-				if(Status.FirmwareVersion > new Version(m_BootLoader.Data.ibf.MajorVersion, (m_BootLoader.Data.ibf.MinorVersion >> 8) & 0xFF, m_BootLoader.Data.ibf.MinorVersion & 0xFF))
+				// The file's major.minor.build is compared with the device's version.
+				if(Status.FirmwareVersion > m_BootLoader.Data.ibf.Version)
 				{
 					DialogResult dlg = MessageBox.Show("The firmware on the device is newer. Revert to an earlier version?", "Firmware warning", 
 						MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2 );
@@ -837,12 +836,7 @@ namespace IDBlueDemo
 					return;
 				}
 				btnUploadFirmware.Enabled = true;
-				// MinorVersion packs two fields into one value: the high byte is shown as the
-				// second number and the low byte as the third. For example, MajorVersion 2 with
-				// MinorVersion 0x0103 is shown as "2.1.3".
-				txtFirmwareRevision.Text = m_BootLoader.Data.ibf.MajorVersion + "." + 
-					System.Convert.ToString((m_BootLoader.Data.ibf.MinorVersion >> 8) &0xFF) + "." + 
-					System.Convert.ToString((m_BootLoader.Data.ibf.MinorVersion & 0xFF));
+				txtFirmwareRevision.Text = m_BootLoader.Data.ibf.Version.ToString();
 
 				txtHardwareRevision.Text =
 					m_BootLoader.Data.ibf.HardwareVersion.ToString();
