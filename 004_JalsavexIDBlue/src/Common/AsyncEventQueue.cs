@@ -41,14 +41,18 @@ namespace Jalsavex.IDBlue.Common
         /// event code. Returns None without touching the buffer when the queue is empty.
         /// </summary>
         public AsyncEventType Raise() {
-            // The emptiness check and the dequeue take the lock separately, so a concurrent Flush
-            // between them would make Dequeue throw on an empty queue.
+            // The emptiness check is repeated under the lock before the dequeue, so a concurrent
+            // Flush or Raise cannot empty the queue in between.
             if (!HasUnraisedEvents) {
                 return AsyncEventType.None;
             }
             AsyncEventType retVal = AsyncEventType.None;
 
             Monitor.Enter(myLockObj);
+            try {
+            if (myUnraisedQueue.Count == 0) {
+                return AsyncEventType.None;
+            }
             Object o = myUnraisedQueue.Dequeue();
 
             // Anything not an AsyncEventInfo is dequeued and discarded, leaving the buffer
@@ -90,7 +94,9 @@ namespace Jalsavex.IDBlue.Common
                 }
             }
 
-            Monitor.Exit(myLockObj);
+            } finally {
+                Monitor.Exit(myLockObj);
+            }
             return retVal;
         }
 
