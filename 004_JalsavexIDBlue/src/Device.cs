@@ -132,8 +132,8 @@ namespace Jalsavex.IDBlue
 
         /// <summary>
         /// Compares only the first 6 address bytes, and accepts either a Device or a raw 6-byte
-        /// array. This device's own Address must be non-null and at least 6 long. GetHashCode stays
-        /// reference-based, so two equal devices may hash differently.
+        /// array. This device's own Address must be non-null and at least 6 long. GetHashCode uses
+        /// the same first 6 address bytes, so two equal devices hash the same.
         /// </summary>
         public override bool Equals(Object obj)
         {
@@ -169,7 +169,13 @@ namespace Jalsavex.IDBlue
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            int hash = 0;
+            if (m_Address != null)
+            {
+                for (int i = 0; i < m_Address.Length && i < 6; i++)
+                    hash = (hash * 31) + m_Address[i];
+            }
+            return hash;
         }
     }
 
