@@ -98,6 +98,14 @@ namespace Jalsavex.IDBlue
 				OnAsyncRead = null;
 				OnAsyncWrote = null;
 				OnAsyncTagID = null;
+				if (invokeFrm != null)
+				{
+					invokeFrm.OnAsyncReadBlock -= new Lowlevel.AsyncReadBlock(m_Driver_OnAsyncReadBlock);
+					invokeFrm.OnAsyncWroteBlock -= new Lowlevel.AsyncWroteBlock(m_Driver_OnAsyncWroteBlock);
+					invokeFrm.OnAsyncTagIdRead -= new Lowlevel.AsyncTagIdRead(m_Driver_OnAsyncTagIdRead);
+					invokeFrm.OnAsyncButtonPress -= new Lowlevel.AsyncButtonPress(invokeFrm_OnAsyncButtonPress);
+					invokeFrm.OnAsyncReadBlocks -= new Lowlevel.AsyncDriverTagEvent(m_Driver_OnAsyncReadBlocks);
+				}
 				if (m_Driver != null)
 					m_Driver.Dispose();
 			}
