@@ -293,6 +293,7 @@ namespace Jalsavex.IDBlue.Lowlevel
 				// and PortOpen then reads false.
 				if(value == true)
 				{
+					mintHandle = Close(mintHandle);
 					mintHandle = Open(	mintPort, mintBaudRate, mbytParity, mbytDataBits, 
 									 	mbytStopBits, mintTXBufferSize, mintRXBufferSize, mintTimeout);
 				}
@@ -433,7 +434,7 @@ namespace Jalsavex.IDBlue.Lowlevel
 					throw new Exception("Error reading COM:" + mintPort.ToString());
 				}
 				else
-					strRetVal = enc.GetString(mbytRxBuffer, 0, BytesToRead);
+					strRetVal = enc.GetString(mbytRxBuffer, 0, lngBytesRead);
 			}
 			return strRetVal;
 
@@ -572,14 +573,14 @@ namespace Jalsavex.IDBlue.Lowlevel
 		#region privateVariables
 		//======================================
 		// Stop Bit values
-		private const byte STOPBITS_10						= 0x1;
-		private const byte STOPBITS_15						= 0x2;
-		private const byte STOPBITS_20						= 0x4;
+		private const byte STOPBITS_10						= 0x0;
+		private const byte STOPBITS_15						= 0x1;
+		private const byte STOPBITS_20						= 0x2;
 		//======================================
 		// Data Bit values
-		private const byte DATABITS_5						= 0x1;
-		private const byte DATABITS_6						= 0x2;
-		private const byte DATABITS_7						= 0x4;
+		private const byte DATABITS_5						= 0x5;
+		private const byte DATABITS_6						= 0x6;
+		private const byte DATABITS_7						= 0x7;
 		private const byte DATABITS_8						= 0x8;
 		//======================================
 		// Parity values
