@@ -236,7 +236,7 @@ namespace Jalsavex.IDBlue.Lowlevel
                 int build = (int)payload[i + 2];
                 rp.idStatus._FirmwareVersion = new Version(major, minor, build);
             }
-            catch (ArgumentOutOfRangeException)
+            catch (IndexOutOfRangeException)
             {
                 rp.idStatus._FirmwareVersion = new Version(0, 0, 0);
             }
