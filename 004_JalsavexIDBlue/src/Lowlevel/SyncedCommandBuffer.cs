@@ -29,7 +29,7 @@ namespace Jalsavex.IDBlue.Lowlevel
 		}
 
 		/// <summary>
-		/// Enqueue in PushCmd takes no lock, but PopCmd dequeues under SyncRoot.
+		/// PushCmd enqueues and PopCmd dequeues under SyncRoot.
 		/// </summary>
 		public Queue cmds = new Queue();
 		private Queue reply = new Queue();
@@ -118,7 +118,10 @@ namespace Jalsavex.IDBlue.Lowlevel
 			FlushReply();
 			CommandSent = false;
 
-			cmds.Enqueue(cmd);
+			lock (cmds.SyncRoot)
+			{
+				cmds.Enqueue(cmd);
+			}
 			
 			// This code forces the command thread to wait until
 			// the cmd is sent, which it will signal by changing
