@@ -59,12 +59,13 @@ namespace Jalsavex.IDBlue.Lowlevel
         }
 
         /// <summary>
-        /// The increment is a separate read and a separate write, each under its own lock, so two
-        /// workers stopping at the same moment could be counted as one.
+        /// The increment runs as one step under the same lock as the counter, so two workers
+        /// stopping at the same moment are each counted.
         /// </summary>
         internal void RegisterStop()
         {
-            nThreadsStopped++;
+            lock (this)
+                _nThreadsStopped++;
         }
 
         private int _nThreadsStopped;
@@ -126,6 +127,7 @@ namespace Jalsavex.IDBlue.Lowlevel
         public bool StartProcessing()
         {
             StopThread = false;
+            nThreadsStopped = 0;
             threadNames[0] = "IDBlue_00";
             functions[0] = new ThreadStart(CManager.SerialThreadRX);
             threadNames[1] = "IDBlue_01";
