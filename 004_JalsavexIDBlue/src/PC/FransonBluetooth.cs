@@ -168,9 +168,9 @@ namespace Jalsavex.IDBlue.PC
 					// currentDevice has to be set through DeviceAddress first. If it is null, the
 					// exception is logged and false is returned.
 					log.debug("Initiating connection to device: " + currentDevice.Address);
-					// Passes false as the verbose flag, so a failure in DoConnection is neither
-					// logged nor raised as OnConnectFailed.
-					result = ThreadPool.QueueUserWorkItem(new WaitCallback(DoConnection), false);
+					// Passes true as the verbose flag, so a failure in DoConnection is logged and
+					// raised as OnConnectFailed.
+					result = ThreadPool.QueueUserWorkItem(new WaitCallback(DoConnection), true);
 				}
 				catch (Exception ex)
 				{
@@ -442,7 +442,7 @@ namespace Jalsavex.IDBlue.PC
 				}
 				else
 				{
-					Device device = new Device("name",this.currentDevice.Address.ToString());
+					Device device = new Device("name",this.currentDevice.Address.ToString().Replace("(","").Replace(")",""));
 					return device.Address;
 				}
 			}
@@ -479,9 +479,8 @@ namespace Jalsavex.IDBlue.PC
 		/// <returns>whether or not we were successful</returns>
 		public bool Bond(byte[] addr, string pinCode)
 		{
-			// Compares the RemoteDevice object with a byte array, and throws if no device is
-			// selected yet.
-			if (!currentDevice.Equals(addr))
+			// Switches device when none is selected yet or the address differs.
+			if (currentDevice == null || !SameAddress(this.DeviceAddress, addr))
 			{
 				this.DeviceAddress = addr;
 				log.debug("Switching current device");
@@ -501,16 +500,25 @@ namespace Jalsavex.IDBlue.PC
 		/// <returns>whether or not we were successful</returns>
 		public bool UnBond(byte[] addr)
 		{
-			// Throws if no device has been selected yet, since currentDevice is read before any
-			// null check.
-			log.debug("Unbonding from device " + currentDevice.Address);
-			if (!currentDevice.Equals(addr))
+			// Switches device when none is selected yet or the address differs.
+			if (currentDevice == null || !SameAddress(this.DeviceAddress, addr))
 			{
 				this.DeviceAddress = addr;
 				log.debug("Switching current device");
 			}
+			log.debug("Unbonding from device " + currentDevice.Address);
 
 			currentDevice.Unbond();
+			return true;
+		}
+
+		private static bool SameAddress(byte[] a, byte[] b)
+		{
+			if (a == null || b == null || a.Length != b.Length) return false;
+			for (int i = 0; i < a.Length; i++)
+			{
+				if (a[i] != b[i]) return false;
+			}
 			return true;
 		}
 
