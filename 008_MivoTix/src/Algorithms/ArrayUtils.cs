@@ -59,7 +59,7 @@ namespace MivoTix.Algorithms
 
 			System.Array newArray = System.Array.CreateInstance(t, lengths, lBounds);
 			System.Array.Copy(array, lb, newArray, lb, index-lb);
-			System.Array.Copy(values, 0, newArray, index+lb, values.Length);
+			System.Array.Copy(values, 0, newArray, index, values.Length);
 			System.Array.Copy(array, index, newArray, index+values.Length, array.Length-(index-lb));
 			return newArray;
 		}
