@@ -155,7 +155,8 @@ namespace MivoTix.Algorithms
 		private void SetNewOffset(int startIndex)
 		{
 			// The next search begins just after the match, which is why matches cannot overlap.
-			start = startIndex + pattern.Length;
+			if(startIndex != -1)
+				start = startIndex + pattern.Length;
 		}
 
 
