@@ -129,7 +129,7 @@ namespace MivoTix.WinControls
 			{
 				float H=0, S=0, L=0;
 				ConvertColor.RGBToHSL(color.R, color.G, color.B, ref H, ref S, ref L);
-				L += factor * (1 - L);
+				L += factor * (HUE_MAX - L);
 				ConvertColor.HSLToRGB(H, S, L, ref r, ref g, ref b);
 			}
 			// Alpha is carried over untouched, and the int casts truncate the channels toward
