@@ -84,6 +84,23 @@ namespace Tests
         }
 
         [Fact]
+        public void TypingWhereNoByteCanTakeTheKeyChangesNothing()
+        {
+            // With no bytes, End leaves the caret before the first byte: a digit has nowhere to go.
+            Ui.Run(() => hex.Bytes = new byte[0]);
+            Ui.Run(() => Ui.Call(hex, "OnKeyUp", new KeyEventArgs(Keys.End)));
+            Type("4");
+            Assert.Empty(Ui.Run(() => hex.Bytes));
+
+            // A letter outside Latin-1 has no byte value.
+            Ui.Run(() => hex.Bytes = Enumerable.Range(0, 64).Select(i => (byte)i).ToArray());
+            Mouse("OnMouseDown", Cell(20, ascii: true));
+            Mouse("OnMouseUp", Cell(20, ascii: true));
+            Type("\u0436");
+            Assert.Equal(new byte[] { 20 }, Bytes(20, 1));
+        }
+
+        [Fact]
         public void DraggingSelectsFromTheByteFirstPressedEitherWay()
         {
             Mouse("OnMouseDown", Cell(18));

@@ -921,7 +921,7 @@ namespace MivoTix.WinControls.HexEditor
 				if (SelectionMode.Columns == _selectionMode)
 				{					
 					// Number of displayed columns
-					int cols = _selectionColEnd-_selectionColStart;
+					int cols = Math.Max(0, _selectionColEnd-_selectionColStart);
 					int r = _selectionLength%_bytesPerLine;
 					// Row count of a column selection: a partial last row counts as a whole row.
 					// Example: 16 bytes per line, length 40: r is 8, so (16+40)/16 gives 3 rows;
@@ -2257,7 +2257,7 @@ namespace MivoTix.WinControls.HexEditor
 				// Only Upper case is considred
 				if (((keyChar >= 'A' && keyChar <= 'F') || 
 					(keyChar >= '0' && keyChar <= '9'))
-					&& (_caretPosition < _bytes.Length))
+					&& (_caretPosition >= 0 && _caretPosition < _bytes.Length))
 				{
 					byte oldByteValue = _bytes[_caretPosition];
 					// _charOffset 0 means the high nibble is being typed and 1 the low nibble.
@@ -2297,7 +2297,8 @@ namespace MivoTix.WinControls.HexEditor
 			{
 				// Update an Ascii value and move to Next character
 				if ((char.IsLetterOrDigit(keyChar) || char.IsPunctuation(keyChar) || char.IsSeparator (keyChar))
-					&& (_caretPosition < _bytes.Length))
+					&& (keyChar <= '\u00FF')
+					&& (_caretPosition >= 0 && _caretPosition < _bytes.Length))
 				{
 					byte oldByteValue = _bytes[_caretPosition];
 					// Convert.ToByte throws OverflowException for characters above 255, so only
