@@ -52,8 +52,10 @@ namespace MivoTix.WinControls.HexEditor
             // position 15 give insertion point 2, then index 1.
             int index = InnerList.BinarySearch(position);
 
-            if (index < 0)
-                index = ~index;
+            if (index >= 0)
+                return index;
+
+            index = ~index;
 
             // Index 0 is kept even when position lies before every region, and an empty list also
             // yields 0.
