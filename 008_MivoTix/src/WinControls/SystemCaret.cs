@@ -199,9 +199,11 @@ namespace MivoTix.WinControls
 			set 
 			{ 
 				this.size = value;
-				// Rebuilds the native caret at once, even when the control is unfocused. After
+				// Rebuilds the native caret at once while the control is focused; otherwise
+				// GotFocus creates it with the new size. After
 				// Dispose this throws ObjectDisposedException.
-				CreateCaret();
+				if (this.control == null || this.control.Focused)
+					CreateCaret();
 			}
 		}
 
