@@ -197,6 +197,8 @@ namespace Jalsavex.Manager.Controls
 		
 		public void Show(bool clear)
 		{            
+			// An error's hide timer still running must not hide the form shown again.
+			timer.Stop();
 			if (m_parent != null)
 			{
                 // position child form
@@ -260,6 +262,7 @@ namespace Jalsavex.Manager.Controls
 
 		private void OnTimerTick(object sender, System.EventArgs e)
 		{
+			this.timer.Stop();
 			this.Hide();
 		}
 
