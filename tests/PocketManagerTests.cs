@@ -137,7 +137,7 @@ namespace Tests
             Assert.Equal("4", Text("txtOpTimeout"));
         }
 
-        /// <summary>An .ibf file: 32 bytes at 0x0100 (page 1) for the given hardware and version.</summary>
+        /// <summary>An .ibf file: an extended-address record, then 32 bytes at 0x0100 (page 1), for the given hardware and version.</summary>
         internal static string WriteIbf(int hardware, Version version, string hex = null)
         {
             StringBuilder line = new StringBuilder(":20010000");
@@ -145,7 +145,7 @@ namespace Tests
             for (int i = 0; i < 32; i++) { line.Append((0xA0 + i).ToString("X2")); sum += 0xA0 + i; }
             line.Append(((-sum) & 0xFF).ToString("X2"));
             string path = Path.Combine(Path.GetTempPath(), "fw" + Guid.NewGuid().ToString("N") + ".ibf");
-            File.WriteAllText(path, "<IDBlueFirmware><HexData>" + (hex ?? line + "\n:00000001FF") + "</HexData><HardwareVersion>" + hardware +
+            File.WriteAllText(path, "<IDBlueFirmware><HexData>" + (hex ?? ":020000040000FA\n" + line + "\n:00000001FF") + "</HexData><HardwareVersion>" + hardware +
                 "</HardwareVersion><MajorVersion>" + version.Major + "</MajorVersion><MinorVersion>" + (version.Minor << 8 | version.Build) +
                 "</MinorVersion></IDBlueFirmware>");
             return path;
@@ -167,6 +167,8 @@ namespace Tests
             Assert.True(Ui.WaitFor(() => Text("lblStatus") == "Firmware updated successfully", 20000));
             Assert.Equal(uploads + 1, f.Sim.FirmwareUploads);
             Assert.Equal(0xA5, f.Sim.FirmwarePages[1][5]);
+            // The extended-address record holds no firmware bytes: page 0 stays as it was.
+            Assert.False(f.Sim.FirmwarePages.ContainsKey(0));
             Assert.True(Ui.WaitFor(() => !f.Connected));
 
             // Upload again with the link gone: refused, and Load and Upload can be used again.

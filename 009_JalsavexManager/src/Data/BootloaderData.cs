@@ -141,7 +141,7 @@ namespace Jalsavex.Manager.Data
 
 							// Bytes beyond the 256 pages are skipped and their hex is never
 							// parsed.
-							if(page < pages.Length && offset < pages[page].PageSize)
+							if(dataenda == 0 && page < pages.Length && offset < pages[page].PageSize)
 							{
 								byte data = Convert.ToByte(str, 16);
 
