@@ -14,8 +14,7 @@ namespace Jalsavex.Manager.Data
 
         /// <summary>
         /// A device whose BDAddr is already listed is ignored. Each add builds a new array one
-        /// element longer. OnItemsChanged fires even when nothing was added, and it needs a
-        /// subscriber.
+        /// element longer. OnItemsChanged fires even when nothing was added.
         /// </summary>
         public void AddDevice(IDBlueDeviceListDevice device)
         {
@@ -36,7 +35,8 @@ namespace Jalsavex.Manager.Data
                 Items = devices;
             }
 
-            OnItemsChanged(this, new EventArgs());
+            if(OnItemsChanged != null)
+                OnItemsChanged(this, new EventArgs());
         }    
         public void RemoveDevice(IDBlueDeviceListDevice device)
         {
@@ -79,13 +79,15 @@ namespace Jalsavex.Manager.Data
                 }
             }
             // Raised whether or not anything was removed.
-            OnItemsChanged(this, new EventArgs());
+            if(OnItemsChanged != null)
+                OnItemsChanged(this, new EventArgs());
         }
 
         public void Clear()     
         {
             Items = null;
-            OnItemsChanged(this, new EventArgs());
+            if(OnItemsChanged != null)
+                OnItemsChanged(this, new EventArgs());
         }
 
         public bool Contains(IDBlueDeviceListDevice device)
