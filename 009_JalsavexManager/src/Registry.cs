@@ -377,7 +377,7 @@ namespace Jalsavex.Manager
 
 		private void m_deviceinfo_OnIllegalValue(object sender, EventArgs e)
 		{
-			new MessageForm(null, "Error: " + e.ToString());
+			new MessageForm(null, "Error: " + e.ToString()).ShowDialog();
 		}
 
 		private void OnConnectionCancelled(object sender, System.EventArgs e)
