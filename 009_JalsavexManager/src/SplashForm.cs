@@ -17,6 +17,8 @@ namespace Jalsavex.Manager
         private static SplashForm _splashForm = null;
         private static System.Threading.Thread _splashthread = null;
 		private static bool _showDialogBox = false;
+		private static bool _closeRequested = false;
+		private static readonly object _splashLock = new object();
 
 		private System.Windows.Forms.Timer timer1;
 		private System.Windows.Forms.Label label2;
@@ -63,6 +65,10 @@ namespace Jalsavex.Manager
 		{
 			if (_splashForm == null)
 			{
+				lock (_splashLock)
+				{
+					_closeRequested = false;
+				}
 				_splashthread = new System.Threading.Thread(new System.Threading.ThreadStart(SplashForm.ShowSplash));
 				_splashthread.IsBackground = true;
 				_splashthread.ApartmentState = System.Threading.ApartmentState.STA;
@@ -80,11 +86,16 @@ namespace Jalsavex.Manager
             {
                 // The form belongs to the splash thread, so closing is marshalled there with
                 // BeginInvoke.
-                if (_splashForm != null && !_splashForm.IsDisposed)
-                    _splashForm.BeginInvoke(new System.EventHandler(_splashForm.CloseForm));
+                lock (_splashLock)
+                {
+                    if (_splashForm != null && !_splashForm.IsDisposed && _splashForm.IsHandleCreated)
+                        _splashForm.BeginInvoke(new System.EventHandler(_splashForm.CloseForm));
+                    else if (_splashthread != null)
+                        _closeRequested = true;
 
-                _splashthread = null;
-                _splashForm = null;
+                    _splashthread = null;
+                    _splashForm = null;
+                }
             }
 		}
 
@@ -98,10 +109,20 @@ namespace Jalsavex.Manager
 		/// </summary>
 		public static void ShowSplash() 
 		{
-			_splashForm = new SplashForm();
+			SplashForm form = new SplashForm();
+			lock (_splashLock)
+			{
+				if (_closeRequested)
+				{
+					_closeRequested = false;
+					form.Dispose();
+					return;
+				}
+				_splashForm = form;
+			}
 
 			// Blocks until the form closes, which then ends the splash thread.
-			System.Windows.Forms.Application.Run(_splashForm);
+			System.Windows.Forms.Application.Run(form);
 		}
 
 		private void SplashForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
@@ -221,6 +242,14 @@ namespace Jalsavex.Manager
 		private bool _isErr = false;
 		private void SplashForm_Load(object sender, System.EventArgs e)
 		{
+			lock (_splashLock)
+			{
+				if (_closeRequested)
+				{
+					_closeRequested = false;
+					this.BeginInvoke(new System.EventHandler(this.CloseForm));
+				}
+			}
 		}
 
 		private void timer1_Tick(object sender, System.EventArgs e)
