@@ -244,10 +244,11 @@ namespace Jalsavex.Manager.SystemInformation
         {
             bt.Hardware = GetBluetoothHardware();
 
-            // BM_Dll.dll must exist in the system directory, because GetVersionInfo throws
-            // FileNotFoundException otherwise.
-            FileVersionInfo d = FileVersionInfo.GetVersionInfo(System.Environment.SystemDirectory + "\\BM_Dll.dll");
-            string fileversion = d.FileVersion;
+            // GetVersionInfo throws FileNotFoundException if BM_Dll.dll is not in the system
+            // directory, so the version is left null in that case.
+            string bmDllPath = System.Environment.SystemDirectory + "\\BM_Dll.dll";
+            FileVersionInfo d = System.IO.File.Exists(bmDllPath) ? FileVersionInfo.GetVersionInfo(bmDllPath) : null;
+            string fileversion = d != null ? d.FileVersion : null;
 
             bt.Baracoda.BMVersion = fileversion;
 
@@ -266,9 +267,10 @@ namespace Jalsavex.Manager.SystemInformation
             }
 
             RegistryKey localMachine = Microsoft.Win32.Registry.LocalMachine;
-            // This requires the key and its Dll_Name value to exist.
+            // If the key or its Dll_Name value is missing, RegistryKey is left null.
             RegistryKey k = localMachine.OpenSubKey(@"SOFTWARE\Baracoda\BM_Dll");
-            bt.Baracoda.RegistryKey = k.GetValue("Dll_Name").ToString();
+            object dllName = k != null ? k.GetValue("Dll_Name") : null;
+            bt.Baracoda.RegistryKey = dllName != null ? dllName.ToString() : null;
         }
 
         /// <summary>
