@@ -983,8 +983,8 @@ namespace IDBlueDemo
     }
 
     /// <summary>
-    /// Reads the whole wave file into memory and plays it from the buffer. SND_ASYNC | SND_MEMORY
-    /// gives flags 0x0005, so the call returns without waiting for the sound to finish. Any failure
+    /// Reads the whole wave file into memory and plays it from the buffer. SND_SYNC | SND_MEMORY
+    /// gives flags 0x0004, so the call waits for the sound to finish while the buffer is in use. Any failure
     /// here is ignored and no sound plays.
     /// </summary>
     private void PlaySound()
@@ -997,7 +997,7 @@ namespace IDBlueDemo
         fStream.Close();
         WCE_PlaySoundBytes(bBuffer,
           IntPtr.Zero,
-          (int)(Flags.SND_ASYNC | Flags.SND_MEMORY));
+          (int)(Flags.SND_SYNC | Flags.SND_MEMORY));
       }
       catch (Exception) { }
 
