@@ -343,6 +343,14 @@ namespace IDBlueDemo
       tagData.ImageFileName = currentImageName;
       tagData.LookupVal = lookupVal;
       byte[] bytesToWrite = TagData.GetBytes(tagData);
+      // GetBytes has already said why it gave no bytes; nothing is written.
+      if (bytesToWrite == null)
+      {
+        edriver.EndCommands(true);
+        ClearCancelScreen();
+        tagForm.Hide();
+        return;
+      }
 
       ArrayList blockList = new ArrayList();
       // Integer division drops any trailing bytes that do not fill a whole 4-byte block. For

@@ -120,6 +120,7 @@ namespace IDBlueDemo
 			catch(Exception)
 			{
 				MessageBox.Show("Could not get bytes from data");
+				retBytes = null;
 			}
 			return retBytes;
 		}
