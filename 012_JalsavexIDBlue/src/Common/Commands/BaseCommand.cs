@@ -69,7 +69,7 @@ namespace Jalsavex.IDBlue.Common.Commands
         {
             // Too short to hold the status byte, so the generic response decoder works out the
             // error.
-            if (buffer.Length < fixedOffsetToStatusField)
+            if (buffer.Length <= fixedOffsetToStatusField)
             {
                 // See what happened and throw an appropriate exception
 
