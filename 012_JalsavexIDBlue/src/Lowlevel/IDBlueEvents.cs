@@ -26,7 +26,7 @@ namespace Jalsavex.IDBlue.Lowlevel
 		/// Each worker calls this once on exit; StopProcessing waits until the count reaches
 		/// NUM_THREADS.
 		/// </summary>
-		internal void RegisterStop() { nThreadsStopped++; } 
+		internal void RegisterStop() { lock (this) { _nThreadsStopped++; } } 
 
 		private IDBlueDriver _drv = null;
 		private CommManager CManager = null;
@@ -210,8 +210,11 @@ namespace Jalsavex.IDBlue.Lowlevel
 
             CommandSent = false;
 
-            // Enqueue is not locked on SyncRoot, while PopCmd does lock it.
-            cmds.Enqueue(cmd);
+            // Enqueue is locked on SyncRoot, as PopCmd locks it.
+            lock (cmds.SyncRoot)
+            {
+                cmds.Enqueue(cmd);
+            }
 
             // Wait until the command is picked up or the transmit
             // timeout expires
