@@ -17,13 +17,13 @@ namespace Jalsavex.IDBlue
 		#region Constructors
 		public Block(byte[] d)
 		{
-			// Input under 4 bytes leaves data null, and Clone and the Data getter then fail or
-			// return null; arrays longer than 4 bytes are kept whole.
-			if (d == null || d.Length < 4)
+			// Null input leaves data null, and Clone and the Data getter then fail or return
+			// null; input under 4 bytes is padded with zero; arrays longer than 4 bytes are kept whole.
+			if (d == null)
 				return;
 
 			// Allocate byte array.
-			data = new byte[d.Length];
+			data = new byte[Math.Max(d.Length, 4)];
 
 			// Copy array.
 			d.CopyTo(data, 0);

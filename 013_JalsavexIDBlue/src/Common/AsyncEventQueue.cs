@@ -73,8 +73,8 @@ namespace Jalsavex.IDBlue.Common
 					eventRaised = evInfo.Type;
 					// Store event information in data buffer.
 					dataBuf.AsyncData.Clear();
-					// Block copies the data only when it has at least 4 bytes; shorter or null
-					// data leaves the stored block with no bytes at all.
+					// Block pads data shorter than 4 bytes with zero; null data leaves the stored
+					// block with no bytes at all.
 					dataBuf.AsyncData.SetData(new Block(evInfo.Data));
 					dataBuf.AsyncData.SetTagID(evInfo.TagId);
 
