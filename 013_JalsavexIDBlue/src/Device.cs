@@ -215,10 +215,16 @@ namespace Jalsavex.IDBlue
         /// <returns>Hash code.</returns>
         public override int GetHashCode()
         {
-            // The hash code comes from the object's identity and not from Address, so two devices
-            // that Equals reports as equal can hash differently, and hash-based lookups by address
-            // can miss.
-            return base.GetHashCode();
+            // The hash code comes from the first six bytes of Address, the same bytes Equals
+            // compares; an address Equals never matches falls back to the object's identity.
+            if (Address == null || Address.Length < 6)
+                return base.GetHashCode();
+
+            int hash = 17;
+            for (int i = 0; i < 6; i++)
+                hash = hash * 31 + Address[i];
+
+            return hash;
         }
 	}
 }
