@@ -147,10 +147,14 @@ namespace Jalsavex.IDBlue.Lowlevel
         {
             if (!threadStarted)
             {
+                if (eventWorker != null)
+                {
+                    eventWorker.Join();
+                }
+                StopThreadFlag = false;
                 eventWorker = new Thread(new ThreadStart(EventThread));
                 eventWorker.Start();
                 threadStarted = true;
-                StopThreadFlag = false;
             }
         }
 
