@@ -110,10 +110,11 @@ int PurgeComm(int handle, int flags)
     return 1;
 }
 
-/* Line settings mean nothing on the TCP link: the device-control block is left as it is. */
+/* Line settings and timeouts mean nothing on the TCP link: the device-control block is left as it is. */
 int GetCommState(int handle, void *dcb) { return 1; }
 int SetCommState(int handle, void *dcb) { return 1; }
 int SetupComm(int handle, int inQueue, int outQueue) { return 1; }
+int SetCommTimeouts(int handle, void *timeouts) { return 1; }
 
 /* ---------- window messages ---------- */
 

@@ -18,14 +18,14 @@ namespace Jalsavex.IDBlue.Lowlevel
 		const int PURGE_RXCLEAR = 8;
 
 		//Stop Bits
-		const byte STOPBITS_10 = 1;
-		const byte STOPBITS_15 = 2;
-		const byte STOPBITS_20 = 4;
+		const byte STOPBITS_10 = 0;
+		const byte STOPBITS_15 = 1;
+		const byte STOPBITS_20 = 2;
 
 		//Data Bits
-		const byte DATABITS_5 = 1;
-		const byte DATABITS_6 = 2;
-		const byte DATABITS_7 = 4;
+		const byte DATABITS_5 = 5;
+		const byte DATABITS_6 = 6;
+		const byte DATABITS_7 = 7;
 		const byte DATABITS_8 = 8;
 
 		//Parity Bits
@@ -59,32 +59,40 @@ namespace Jalsavex.IDBlue.Lowlevel
 		{
 			public int DCBlength;
 			public int BaudRate;
-			public int fBinary;
-			public int fParity; 
-			public int fOutxCtsFlow;
-			public int fOutxDsrFlow;
-			public int fDtrControl;
-			public int fDsrSensitivity;
-			public int fTXContinueOnXoff;
-			public int fOutX;
-			public int fInX;
-			public int fErrorChar;
-			public int fNull;
-			public int fRtsControl;
-			public int fAbortOnError;
-			public int fDummy2;
+			// Holds the native bitfield word; the members below write their bits into it.
+			public int Flags;
+			public int fBinary { set { SetBits(0, 1, value); } }
+			public int fParity { set { SetBits(1, 1, value); } }
+			public int fOutxCtsFlow { set { SetBits(2, 1, value); } }
+			public int fOutxDsrFlow { set { SetBits(3, 1, value); } }
+			public int fDtrControl { set { SetBits(4, 2, value); } }
+			public int fDsrSensitivity { set { SetBits(6, 1, value); } }
+			public int fTXContinueOnXoff { set { SetBits(7, 1, value); } }
+			public int fOutX { set { SetBits(8, 1, value); } }
+			public int fInX { set { SetBits(9, 1, value); } }
+			public int fErrorChar { set { SetBits(10, 1, value); } }
+			public int fNull { set { SetBits(11, 1, value); } }
+			public int fRtsControl { set { SetBits(12, 2, value); } }
+			public int fAbortOnError { set { SetBits(14, 1, value); } }
+			public int fDummy2 { set { SetBits(15, 17, value); } }
 			public short wReserved;
 			public short XonLim;
 			public short XoffLim;
 			public byte ByteSize;
 			public byte Parity;
 			public byte StopBits;
-			public char XonChar;
-			public char XoffChar;
-			public char ErrorChar;
-			public char EofChar;
-			public char EvtChar;
+			public byte XonChar;
+			public byte XoffChar;
+			public byte ErrorChar;
+			public byte EofChar;
+			public byte EvtChar;
 			public short wReserved1;
+
+			private void SetBits(int shift, int width, int value)
+			{
+				int mask = ((1 << width) - 1) << shift;
+				Flags = (Flags & ~mask) | ((value << shift) & mask);
+			}
 		};
 
 		struct COMMTIMEOUTS
@@ -123,7 +131,7 @@ namespace Jalsavex.IDBlue.Lowlevel
 		private static extern int SetCommState(int hFile, ref DCB lpDCB);
 
 		[System.Runtime.InteropServices.DllImport("coredll.dll")]
-		private static extern int SetCommTimeouts(int hFile, COMMTIMEOUTS lpCommTimeouts);
+		private static extern int SetCommTimeouts(int hFile, ref COMMTIMEOUTS lpCommTimeouts);
 
 		[System.Runtime.InteropServices.DllImport("coredll.dll")]
 		private static extern int SetupComm(int hFile, int dwInQueue, int dwOutQueue);
@@ -153,7 +161,7 @@ namespace Jalsavex.IDBlue.Lowlevel
 		int mintPort = 1;
 		byte mbytParity = 0;
 		byte mbytDataBits = 8;
-		byte mbytStopBits = 1;
+		byte mbytStopBits = STOPBITS_10;
 		/// <summary>
 		/// Only the listed standard rates are accepted. Any other value throws and keeps the
 		/// previous rate.
@@ -563,7 +571,7 @@ namespace Jalsavex.IDBlue.Lowlevel
 			{
 				if (l_intHandle==INVALID_HANDLE_VALUE) 
 				{
-					Close(l_intHandle);
+					mintHandle = Close(mintHandle);
 				} 
 				else 
 				{
@@ -603,10 +611,13 @@ namespace Jalsavex.IDBlue.Lowlevel
 					l_DeviceControlBlock.ByteSize = databits;
 					l_DeviceControlBlock.Parity = parity;
 					l_DeviceControlBlock.BaudRate = baudrate;
-					l_DeviceControlBlock.XonChar = '1';
+					l_DeviceControlBlock.XonChar = (byte)'1';
 					SetCommState(l_intHandle, ref l_DeviceControlBlock);
 					// SetupComm takes the receive queue size first, then the transmit size.
 					SetupComm(l_intHandle, rxbuffersize, txbuffersize);
+					COMMTIMEOUTS l_Timeouts = new COMMTIMEOUTS();
+					l_Timeouts.ReadTotalTimeoutconstant = timeout;
+					SetCommTimeouts(l_intHandle, ref l_Timeouts);
 				}
 				else
 				{
@@ -679,12 +690,11 @@ namespace Jalsavex.IDBlue.Lowlevel
 
 				if (temp==0) 
 				{
-					mintHandle = INVALID_HANDLE_VALUE;
+					mintHandle = Close(mintHandle);
 					throw new System.Exception("Error reading COM:" + mintPort.ToString());
 				}
-				// The whole buffer is decoded, always BytesToRead characters whatever numBytes
-				// reports; positions the read did not fill stay 0 and come back as NUL characters.
-				l_Result = l_enc.GetString(mbytRxBuffer, 0, BytesToRead);
+				// Only the numBytes characters the read filled are decoded.
+				l_Result = l_enc.GetString(mbytRxBuffer, 0, numBytes);
 			}
 			return l_Result;
 		}
@@ -709,7 +719,7 @@ namespace Jalsavex.IDBlue.Lowlevel
 
 				if (temp==0) 
 				{
-					mintHandle = INVALID_HANDLE_VALUE;
+					mintHandle = Close(mintHandle);
 					throw new System.Exception("Error reading COM:" + mintPort.ToString());
 				}
 				l_Result = mbytRxBuffer[0];
@@ -738,7 +748,7 @@ namespace Jalsavex.IDBlue.Lowlevel
 
 				if (temp==0) 
 				{
-					mintHandle = INVALID_HANDLE_VALUE;
+					mintHandle = Close(mintHandle);
 					throw new System.Exception("Error reading COM:" + mintPort.ToString());
 				}
 				l_bytRetArr = mbytRxBuffer;
