@@ -114,7 +114,10 @@ namespace Jalsavex.IDBlue.Lowlevel
             FlushReply();
 
             CommandSent = false;
-            cmds.Enqueue(cmd);
+            lock (cmds.SyncRoot)
+            {
+                cmds.Enqueue(cmd);
+            }
 
             // Wait for command to send 
             DateTime start = DateTime.Now;
