@@ -128,6 +128,7 @@ namespace Jalsavex.IDBlue.Lowlevel
 			// Writes the field directly, bypassing the lock, so the threads begin with the stop
 			// flag cleared.
 			_guard = false;
+			nThreadsStopped = 0;
 			
 			// start up all of the required threads
 			threadNames[0] = "IDBlue_00";
