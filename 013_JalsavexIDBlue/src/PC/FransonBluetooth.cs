@@ -108,8 +108,8 @@ namespace Jalsavex.IDBlue.PC
 					// currentDevice must already be set through DeviceAddress; if it is null the
 					// exception is logged and false is returned.
 					log.debug("Initiating connection to device: " + currentDevice.Address.ToString());
-					// Passing false means a failed attempt here raises no OnConnectFailed event.
-					result = ThreadPool.QueueUserWorkItem(new WaitCallback(DoConnection), false);
+					// Passing true means a failed attempt here is logged and raises OnConnectFailed.
+					result = ThreadPool.QueueUserWorkItem(new WaitCallback(DoConnection), true);
 
 				}
 				catch (Exception e)
@@ -341,7 +341,7 @@ namespace Jalsavex.IDBlue.PC
 			{ 
 				if (currentDevice == null)
 					return null;
-				Device d = new Device("name", currentDevice.Address.ToString());
+				Device d = new Device("name", currentDevice.Address.ToString().Replace("(","").Replace(")",""));
 				return d.Address;
 			}
 			set
@@ -371,7 +371,7 @@ namespace Jalsavex.IDBlue.PC
 
 		public bool Bond(byte[] addr, string pinCode)
 		{
-			if (!currentDevice.Equals(addr))
+			if (currentDevice == null || !SameAddress(DeviceAddress, addr))
 			{
 				this.DeviceAddress = addr;
 				log.debug("Switching current device");
@@ -384,13 +384,25 @@ namespace Jalsavex.IDBlue.PC
 
 		public bool UnBond(byte[] addr)
 		{
-			log.debug("Unbonding from device " + currentDevice.Address.ToString());
-			if (!currentDevice.Equals(addr))
+			if (currentDevice == null || !SameAddress(DeviceAddress, addr))
 			{
 				this.DeviceAddress = addr;
 				log.debug("Switching current device");
 			}
+			log.debug("Unbonding from device " + currentDevice.Address.ToString());
 			currentDevice.Unbond();
+			return true;
+		}
+
+		private static bool SameAddress(byte[] a, byte[] b)
+		{
+			if (a == null || b == null || a.Length != b.Length)
+				return false;
+			for (int i = 0; i < a.Length; i++)
+			{
+				if (a[i] != b[i])
+					return false;
+			}
 			return true;
 		}
 
