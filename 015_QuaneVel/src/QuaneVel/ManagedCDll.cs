@@ -25,7 +25,7 @@ namespace QuaneVel
             if (m_Device != null)
             {
                 // The CBarcodeReader derives from CBtDevice, so we need two different delete functions
-                if (m_Id > 6)
+                if (m_Id <= 6)
                 {
                     // A standalone device was created as a plain CBtDevice and must go through
                     // DeleteCBtDevice; otherwise it is a CBarcodeReader and must be deleted as
