@@ -425,12 +425,12 @@ namespace Jalsavex.IDBlue.Lowlevel
 			{
 				mbytRxBuffer = new byte[BytesToRead];
 				OVERLAPPED unused = new OVERLAPPED();
-				// ReadFile returns zero on failure; the handle is then marked invalid, so later
-				// reads and writes do nothing until the port is reopened.
+				// ReadFile returns zero on failure; the port is then closed, so later reads and
+				// writes do nothing until it is reopened.
 				retBytes = ReadFile(mintHandle, mbytRxBuffer, BytesToRead, ref lngBytesRead, ref unused);
 				if(retBytes == 0)
 				{
-					mintHandle = INVALID_HANDLE_VALUE;
+					mintHandle = Close(mintHandle);
 					throw new Exception("Error reading COM:" + mintPort.ToString());
 				}
 				else
@@ -460,7 +460,7 @@ namespace Jalsavex.IDBlue.Lowlevel
 				retVal = ReadFile(mintHandle, mbytRxBuffer, 1, ref BytesReadResult, ref unused);
 				if(retVal == 0)
 				{
-					mintHandle = INVALID_HANDLE_VALUE;
+					mintHandle = Close(mintHandle);
 					throw new Exception("Error reading COM:" + mintPort.ToString());
 				}
 				else
@@ -490,7 +490,7 @@ namespace Jalsavex.IDBlue.Lowlevel
 				retVal = ReadFile(mintHandle, mbytRxBuffer, BytesToRead, ref BytesReadResult, ref unused);
 				if(retVal == 0)
 				{
-					mintHandle = INVALID_HANDLE_VALUE;
+					mintHandle = Close(mintHandle);
 					throw new Exception("Error reading COM:" + mintPort.ToString());
 				}
 				else
@@ -686,20 +686,22 @@ namespace Jalsavex.IDBlue.Lowlevel
 		{
 			public int DCBlength;
 			public int BaudRate;
-			public int fBinary;
-			public int fParity;
-			public int fOutxCtsFlow;
-			public int fOutxDsrFlow;
-			public int fDtrControl;
-			public int fDsrSensitivity;
-			public int fTXContinueOnXoff;
-			public int fOutX;
-			public int fInX;
-			public int fErrorChar;
-			public int fNull;
-			public int fRtsControl;
-			public int fAbortOnError;
-			public int fDummy2;
+			// Holds the native bitfield word; the members below write their bits into it.
+			public int Flags;
+			public int fBinary { set { SetBits(0, 1, value); } }
+			public int fParity { set { SetBits(1, 1, value); } }
+			public int fOutxCtsFlow { set { SetBits(2, 1, value); } }
+			public int fOutxDsrFlow { set { SetBits(3, 1, value); } }
+			public int fDtrControl { set { SetBits(4, 2, value); } }
+			public int fDsrSensitivity { set { SetBits(6, 1, value); } }
+			public int fTXContinueOnXoff { set { SetBits(7, 1, value); } }
+			public int fOutX { set { SetBits(8, 1, value); } }
+			public int fInX { set { SetBits(9, 1, value); } }
+			public int fErrorChar { set { SetBits(10, 1, value); } }
+			public int fNull { set { SetBits(11, 1, value); } }
+			public int fRtsControl { set { SetBits(12, 2, value); } }
+			public int fAbortOnError { set { SetBits(14, 1, value); } }
+			public int fDummy2 { set { SetBits(15, 17, value); } }
 			public short wReserved;
 			public short XonLim;
 			public short XoffLim;
@@ -712,6 +714,12 @@ namespace Jalsavex.IDBlue.Lowlevel
 			public char EofChar;
 			public char EvtChar;
 			public short wReserved1;
+
+			private void SetBits(int shift, int width, int value)
+			{
+				int mask = ((1 << width) - 1) << shift;
+				Flags = (Flags & ~mask) | ((value << shift) & mask);
+			}
 		};
 		#endregion
 		#region dllCalls
