@@ -992,8 +992,8 @@ namespace IDBlueDemo
 
     /// <summary>
     /// Reads the whole wave file into memory and plays it from the buffer. SND_SYNC | SND_MEMORY
-    /// gives flags 0x0004, so the call waits for the sound to finish while the buffer is in use. Any failure
-    /// here is ignored and no sound plays.
+    /// gives flags 0x0004, so the call waits for the sound to finish while the buffer is in use.
+    /// Any failure here is ignored and no sound plays.
     /// </summary>
     private void PlaySound()
     {
