@@ -134,8 +134,7 @@ namespace MivoTix.WinControls
 			}
 			// Alpha is carried over untouched, and the int casts truncate the channels toward
 			// zero.
-			Color tmpColor = Color.FromArgb((int)a, (int)r, (int)g, (int)b);					
-			return tmpColor;
+			return Color.FromArgb((int)a, (int)r, (int)g, (int)b);
 		}
 
 		/// <summary>
@@ -155,8 +154,7 @@ namespace MivoTix.WinControls
 				L -= factor * L;
 				ConvertColor.HSLToRGB(H, S, L, ref r, ref g, ref b);
 			}
-			Color tmpColor = Color.FromArgb((int)a, (int)r, (int)g, (int)b);					
-			return tmpColor;
+			return Color.FromArgb((int)a, (int)r, (int)g, (int)b);
 		}
     }
 }

@@ -1503,7 +1503,7 @@ namespace IDBlueDemo
 				foreach (Device dev in devList)
 				{
 					lstDeviceBox.Items.Add(
-						(object)(dev.Name +" [" + dev.AddressStr +"]") );
+						dev.Name +" [" + dev.AddressStr +"]");
 				}
  			}
 

@@ -20,8 +20,6 @@ namespace QuaneVel
         /// </summary>
         public virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            bool TRUE = true;
-
             if (m_Device != null)
             {
                 // The CBarcodeReader derives from CBtDevice, so we need two different delete functions
@@ -30,7 +28,7 @@ namespace QuaneVel
                     // A standalone device was created as a plain CBtDevice and must go through
                     // DeleteCBtDevice; otherwise it is a CBarcodeReader and must be deleted as
                     // that type.
-                    if (isStandAlone == TRUE)
+                    if (isStandAlone)
                         Module.DeleteCBtDevice(m_Device);
                     else
                         Module.DeleteCBarcodeReader((CBarcodeReader*)m_Device);
@@ -41,7 +39,7 @@ namespace QuaneVel
 
             // Finalization is suppressed only on an explicit Dispose, so the finalizer path does
             // not try to suppress itself.
-            if (disposing == TRUE)
+            if (disposing)
                 GC.SuppressFinalize(this);
         }
 

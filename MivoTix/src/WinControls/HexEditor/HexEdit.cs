@@ -2122,7 +2122,7 @@ namespace MivoTix.WinControls.HexEditor
 			// Horizontal scroll pos
 			float xBase = _addressX - _hScrollBar.Value * _charWidth;
 			int width = 1;
-			int offsetX = (int) 0;
+			int offsetX = 0;
 			// Compute character origin in page
 			if (type == EditArea.Hex)
 			{
