@@ -167,10 +167,10 @@ namespace Jalsavex.IDBlue.Lowlevel
             // A lone 0x3C is the bootloader's NACK and has no length or checksum, so it is
             // returned as a one-byte buffer before any framing is attempted. ProcessResponse
             // relies on exactly that one-byte shape to recognise it.
-            if (b == 0x3C)
+            if (b == Definitions.BL_BOOT_NOTIFY)
             {
                 byte[] ret = new byte[1];
-                ret[0] = 0x3C;
+                ret[0] = Definitions.BL_BOOT_NOTIFY;
                 buffer = ret;
                 return;
             }
@@ -261,7 +261,7 @@ namespace Jalsavex.IDBlue.Lowlevel
             }
 
             // If the response was a bootloader NACK, switch the state machine to STATE and report it immediately...
-            if (response.Length == 1 && response[0] == 0x3C)
+            if (response.Length == 1 && response[0] == Definitions.BL_BOOT_NOTIFY)
             {
                 BootLoad = Definitions.BootLoadMode.State;
 

@@ -109,7 +109,7 @@ namespace Jalsavex.IDBlue.Lowlevel
         public static Response GetMode(byte[] buffer)
         {
             ConnectedOpModeResponse opMode = new ConnectedOpModeResponse(buffer, CommandStatus.Ok, Definitions.CMD.GET_MODE);
-            byte b = buffer[3];
+            byte b = buffer[dataIndex];
             opMode.opMode = Definitions.LookupConnectedOpMode(b);
 
             return opMode;
@@ -140,7 +140,7 @@ namespace Jalsavex.IDBlue.Lowlevel
 
         public static Response GetConfig(Definitions.CMD commandIdent, byte[] buffer)
         {
-            Int32 devTO = (byte)buffer[3];
+            Int32 devTO = buffer[dataIndex];
             Int32 operTO = (byte)buffer[4];
             ConnectedOpMode cMode = Definitions.LookupConnectedOpMode(buffer[5]);
             // Short replies from older firmware fall back to these defaults for missing fields.
@@ -180,7 +180,7 @@ namespace Jalsavex.IDBlue.Lowlevel
 
         public static Response GetOperatingMode(byte[] buffer)
         {
-            int i = buffer[3];
+            int i = buffer[dataIndex];
             ConnectedOpMode mode = Definitions.LookupConnectedOpMode(i);
             ConnectedOpModeResponse r = new ConnectedOpModeResponse(buffer, CommandStatus.Ok, Definitions.CMD.GET_MODE);
             r.opMode = mode;
@@ -190,7 +190,7 @@ namespace Jalsavex.IDBlue.Lowlevel
 
         public static Response GetDisconnectedOpMode(byte[] buffer)
         {
-            Int32 dMode = (Int32)buffer[3];
+            Int32 dMode = buffer[dataIndex];
 
             DisconnectedOpMode opMode = Definitions.LookupDisConnectedOpMode(dMode);
 
@@ -204,8 +204,8 @@ namespace Jalsavex.IDBlue.Lowlevel
         public static Response GetStatus(byte[] buffer)
         {
             // Strips the 3-byte header and checksum.
-            byte[] data = new byte[buffer.Length - 4];
-            Array.Copy(buffer, 3, data, 0, buffer.Length - 4);
+            byte[] data = new byte[buffer.Length - headerBytes - footerBytes];
+            Array.Copy(buffer, dataIndex, data, 0, buffer.Length - headerBytes - footerBytes);
             StatusResponse r = new StatusResponse(buffer, CommandStatus.Ok, Definitions.CMD.GET_STATUS);
             r.idStatus = new IDBlueStatus();
 
@@ -252,7 +252,7 @@ namespace Jalsavex.IDBlue.Lowlevel
         public static Response GetEntryCount(byte[] buffer)
         {
             byte[] len = new byte[2];
-            Array.Copy(buffer, 3, len, 0, 2);
+            Array.Copy(buffer, dataIndex, len, 0, 2);
             IntegerResponse r = new IntegerResponse(buffer, CommandStatus.Ok, Definitions.CMD.GET_ENTRY_COUNT);
             // Big-endian count, e.g. 0x01 0x2C gives 300.
             Int32 aValue = ((Int32)len[0] << 8);
@@ -269,7 +269,7 @@ namespace Jalsavex.IDBlue.Lowlevel
         {
             byte[] data = new byte[7];
             byte[] uid = new byte[8];
-            Array.Copy(buffer, 3, data, 0, 6);
+            Array.Copy(buffer, dataIndex, data, 0, 6);
             Array.Copy(buffer, 9, uid, 0, 8);
             // Copy the reader information.
             data[data.Length - 1] = buffer[17];
@@ -311,7 +311,7 @@ namespace Jalsavex.IDBlue.Lowlevel
             ASCIIEncoding enc = new ASCIIEncoding();
             // Only the low length byte is read, so strings over 255 bytes are cut off.
             int lenByte = buffer[2];
-            string name = enc.GetString(buffer, 3, lenByte);
+            string name = enc.GetString(buffer, dataIndex, lenByte);
 
             StringResponse r = new StringResponse(buffer, CommandStatus.Ok, Definitions.CMD.GET_BT_NAME);
             r.str = name;
@@ -324,7 +324,7 @@ namespace Jalsavex.IDBlue.Lowlevel
         {
             ASCIIEncoding enc = new ASCIIEncoding();
             int lenByte = buffer[2];
-            string pin = enc.GetString(buffer, 3, lenByte);
+            string pin = enc.GetString(buffer, dataIndex, lenByte);
 
             StringResponse r = new StringResponse(buffer, CommandStatus.Ok, Definitions.CMD.GET_BT_PIN);
             r.str = pin;
@@ -335,7 +335,7 @@ namespace Jalsavex.IDBlue.Lowlevel
         public static Response GetSniff(byte[] buffer)
         {
             byte[] data = new byte[4];
-            Array.Copy(buffer, 3, data, 0, 4);
+            Array.Copy(buffer, dataIndex, data, 0, 4);
 
             SniffResponse r = new SniffResponse(buffer, CommandStatus.Ok, Definitions.CMD.GET_BT_SNIFF);
 
@@ -348,7 +348,7 @@ namespace Jalsavex.IDBlue.Lowlevel
         public static Response GetPageScan(byte[] buffer)
         {
             byte[] data = new byte[4];
-            Array.Copy(buffer, 3, data, 0, 4);
+            Array.Copy(buffer, dataIndex, data, 0, 4);
 
             PageScanResponse r = new PageScanResponse(buffer, CommandStatus.Ok, Definitions.CMD.GET_BT_PAGE_SCAN);
 
@@ -362,7 +362,7 @@ namespace Jalsavex.IDBlue.Lowlevel
         public static Response GetInquiryScan(byte[] buffer)
         {
             byte[] data = new byte[4];
-            Array.Copy(buffer, 3, data, 0, 4);
+            Array.Copy(buffer, dataIndex, data, 0, 4);
 
             InquiryScanResponse r = new InquiryScanResponse(buffer, CommandStatus.Ok, Definitions.CMD.GET_BT_INQUIRY_SCAN);
 
@@ -388,7 +388,7 @@ namespace Jalsavex.IDBlue.Lowlevel
         public static Response GetProtocol(byte[] buffer)
         {
             ProtocolResponse p = new ProtocolResponse(buffer, CommandStatus.Ok, Definitions.CMD.GET_RF_PROTOCOL);
-            p.protocol = Common.Protocols.IRfidProtocol.GetProtocolByCode(buffer[3]);
+            p.protocol = Common.Protocols.IRfidProtocol.GetProtocolByCode(buffer[dataIndex]);
 
             return p;
         }
@@ -398,7 +398,7 @@ namespace Jalsavex.IDBlue.Lowlevel
             BoolResponse e = new BoolResponse(buffer, CommandStatus.Ok, Definitions.CMD.GET_BUZZER);
 
             // A zero byte maps to true here, the opposite of GetConfig where zero means disabled.
-            if (buffer[3] == 0x00)
+            if (buffer[dataIndex] == 0x00)
                 e.data = true;
             else
                 e.data = false;
