@@ -2301,8 +2301,7 @@ namespace MivoTix.WinControls.HexEditor
 					&& (_caretPosition >= 0 && _caretPosition < _bytes.Length))
 				{
 					byte oldByteValue = _bytes[_caretPosition];
-					// Convert.ToByte throws OverflowException for characters above 255, so only
-					// Latin-1 range input can be stored.
+					// Only Latin-1 characters get here: Convert.ToByte has no byte for those above 255.
 					_bytes[_caretPosition] = Convert.ToByte(keyChar);
 					Track(_caretPosition, 1);
 					// Update undo buffer
