@@ -159,8 +159,8 @@ namespace Jalsavex.IDBlue.Lowlevel
 		/// </summary>
 		int mintHandle = INVALID_HANDLE_VALUE;
 		int mintPort = 1;
-		byte mbytParity = 0;
-		byte mbytDataBits = 8;
+		byte mbytParity = NOPARITY;
+		byte mbytDataBits = DATABITS_8;
 		byte mbytStopBits = STOPBITS_10;
 		/// <summary>
 		/// Only the listed standard rates are accepted. Any other value throws and keeps the
