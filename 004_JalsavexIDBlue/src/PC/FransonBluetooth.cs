@@ -480,7 +480,7 @@ namespace Jalsavex.IDBlue.PC
 		public bool Bond(byte[] addr, string pinCode)
 		{
 			// Switches device when none is selected yet or the address differs.
-			if (currentDevice == null || !SameAddress(this.DeviceAddress, addr))
+			if (currentDevice == null || !new Device("name", this.DeviceAddress).Equals(addr))
 			{
 				this.DeviceAddress = addr;
 				log.debug("Switching current device");
@@ -501,7 +501,7 @@ namespace Jalsavex.IDBlue.PC
 		public bool UnBond(byte[] addr)
 		{
 			// Switches device when none is selected yet or the address differs.
-			if (currentDevice == null || !SameAddress(this.DeviceAddress, addr))
+			if (currentDevice == null || !new Device("name", this.DeviceAddress).Equals(addr))
 			{
 				this.DeviceAddress = addr;
 				log.debug("Switching current device");
@@ -509,16 +509,6 @@ namespace Jalsavex.IDBlue.PC
 			log.debug("Unbonding from device " + currentDevice.Address);
 
 			currentDevice.Unbond();
-			return true;
-		}
-
-		private static bool SameAddress(byte[] a, byte[] b)
-		{
-			if (a == null || b == null || a.Length != b.Length) return false;
-			for (int i = 0; i < a.Length; i++)
-			{
-				if (a[i] != b[i]) return false;
-			}
 			return true;
 		}
 

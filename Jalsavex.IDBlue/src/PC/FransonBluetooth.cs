@@ -371,7 +371,7 @@ namespace Jalsavex.IDBlue.PC
 
 		public bool Bond(byte[] addr, string pinCode)
 		{
-			if (currentDevice == null || !SameAddress(DeviceAddress, addr))
+			if (currentDevice == null || !new Device("name", DeviceAddress).Equals(addr))
 			{
 				this.DeviceAddress = addr;
 				log.debug("Switching current device");
@@ -384,25 +384,13 @@ namespace Jalsavex.IDBlue.PC
 
 		public bool UnBond(byte[] addr)
 		{
-			if (currentDevice == null || !SameAddress(DeviceAddress, addr))
+			if (currentDevice == null || !new Device("name", DeviceAddress).Equals(addr))
 			{
 				this.DeviceAddress = addr;
 				log.debug("Switching current device");
 			}
 			log.debug("Unbonding from device " + currentDevice.Address.ToString());
 			currentDevice.Unbond();
-			return true;
-		}
-
-		private static bool SameAddress(byte[] a, byte[] b)
-		{
-			if (a == null || b == null || a.Length != b.Length)
-				return false;
-			for (int i = 0; i < a.Length; i++)
-			{
-				if (a[i] != b[i])
-					return false;
-			}
 			return true;
 		}
 
