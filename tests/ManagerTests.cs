@@ -321,6 +321,26 @@ namespace Tests
         }
 
         [Fact]
+        public void Tag_screen_writes_to_any_tag_one_larger_than_the_data_read()
+        {
+            Control screen = Screen("tagSetupControl", "btnTagSetup");
+            ComboBox protocol = Ui.Control<ComboBox>(Ui.Control<Control>(screen, "rfidProtocolControl1"), "cmbProtocol");
+            Ui.Run(() => protocol.SelectedItem = "TAGIT");
+            f.Sim.PresentTag(new byte[] { 0xA1, 0xB2, 0xC3, 0x07 }, 2);
+            f.Sim.PressTrigger();
+            Assert.True(Ui.WaitFor(() => Text(screen, "txtBlockCount") == "8"));
+            Ui.Run(() => protocol.SelectedItem = "ISO15693");
+
+            // 28 blocks in range, 8 blocks of data: the data is written over the tag's first blocks.
+            SimulatedTag tag = f.Sim.PresentTag(Tag(7), 1);
+            tag.Blocks[3] = new byte[] { 1, 2, 3, 4 };
+            Ui.Run(() => { Ui.Control<CheckBox>(screen, "chkWriteToAnyTag").Checked = true; Ui.Control<RadioButton>(screen, "radioWriteBlocks").Checked = true; });
+            f.Sim.PressTrigger();
+            Assert.True(Ui.WaitFor(() => tag.Blocks[3].All(b => b == 0)), Progress());
+            Ui.Run(() => Ui.Control<CheckBox>(screen, "chkWriteToAnyTag").Checked = false);
+        }
+
+        [Fact]
         public void The_protocol_chosen_on_a_screen_is_set_on_the_reader_and_read_with()
         {
             Control screen = Screen("tagSetupControl", "btnTagSetup");

@@ -547,13 +547,15 @@ namespace Jalsavex.Manager.Controls {
             faultReason = "Could not find tag.";
           }
           // Split the current data into whole blocks, since a block is the smallest unit that can be written.
+          // The edited data can be shorter than the tag in range (after Clear, or read from a smaller
+          // tag): blocks past its end are left out, as the write list never reaches them.
           ArrayList blockData = new ArrayList();
           int maxBlock = m_lastTagInfo.BlockCount;
           int bytesPerBlock = m_lastTagInfo.BytesPerBlock;
-          for (int i = 0; i < maxBlock; ++i) {
+          for (int i = 0; (i < maxBlock) && (i*bytesPerBlock < Blocks.Length); ++i) {
             Block blk = new Block();
             blk.Data = new byte[bytesPerBlock];
-            Array.Copy(Blocks, i*bytesPerBlock, blk.Data, 0, bytesPerBlock);
+            Array.Copy(Blocks, i*bytesPerBlock, blk.Data, 0, Math.Min(bytesPerBlock, Blocks.Length - i*bytesPerBlock));
             blockData.Add(blk);
           }
 
