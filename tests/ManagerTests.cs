@@ -185,12 +185,62 @@ namespace Tests
             Assert.True(Ui.WaitFor(() => Text(screen, "txtFileFirmwareVersion") == "2.1.5"));
 
             int uploads = f.Sim.FirmwareUploads;
-            Ui.Post(() => Ui.Call(screen, "button1_Click", null, EventArgs.Empty));
-            Assert.StartsWith("Update the device's firmware now?", Ui.DismissMessageBox(DialogResult.Yes));
-            Assert.True(Ui.WaitFor(() => f.Sim.FirmwareUploads == uploads + 1, 20000), "the firmware was not uploaded");
-            Assert.Equal(0xA5, f.Sim.FirmwarePages[1][5]);
+            // The update runs on a worker thread: as under a debugger, a control it touched would throw.
+            Control.CheckForIllegalCrossThreadCalls = true;
+            try
+            {
+                Ui.Post(() => Ui.Call(screen, "button1_Click", null, EventArgs.Empty));
+                Assert.StartsWith("Update the device's firmware now?", Ui.DismissMessageBox(DialogResult.Yes));
+                Assert.True(Ui.WaitFor(() => f.Sim.FirmwareUploads == uploads + 1, 20000), "the firmware was not uploaded");
+                Assert.Equal(0xA5, f.Sim.FirmwarePages[1][5]);
+                Assert.True(Ui.WaitFor(() => !f.Connected));
+                Assert.Equal(100, Ui.Run(() => Ui.Control<ProgressBar>(screen, "progressFirmware").Value));
+            }
+            finally
+            {
+                Control.CheckForIllegalCrossThreadCalls = false;
+            }
+        }
+
+        [Fact]
+        public void A_failed_firmware_update_is_reported_and_the_reader_answers_again()
+        {
+            Control screen = Screen("firmwareControl", "btnFirmware");
+            Ui.Post(() => Ui.Call(screen, "btnBrowse_Click", null, EventArgs.Empty));
+            Ui.ChooseFile(PocketManagerTests.WriteIbf(f.Sim.HardwareVersion, f.Sim.Firmware));
+            Assert.True(Ui.WaitFor(() => Text(screen, "txtFileFirmwareVersion") == "2.1.5"));
+            Control.CheckForIllegalCrossThreadCalls = true;
+            try
+            {
+                // A reader that does not answer the bootloader's start.
+                f.Sim.NoBootloader = true;
+                Ui.Post(() => Ui.Call(screen, "button1_Click", null, EventArgs.Empty));
+                Ui.DismissMessageBox(DialogResult.Yes);
+                Assert.Equal("Error: The device did not answer.", Ui.DismissForm("MessageForm"));
+                f.Sim.NoBootloader = false;
+                f.Sim.Firmware = new Version(2, 1, 6);
+                Ui.Click(screen, "btnRetrieveVersion_Click");
+                Assert.Equal("2.1.6", Text(screen, "txtFirmwareVersion"));
+
+                // A reader whose flash refuses every page.
+                f.Sim.Firmware = new Version(2, 1, 5);
+                f.Sim.FlashFails = true;
+                Ui.Post(() => Ui.Call(screen, "button1_Click", null, EventArgs.Empty));
+                Ui.DismissMessageBox(DialogResult.Yes);
+                Assert.Equal("Error: Too many errors occured during update process", Ui.DismissForm("MessageForm"));
+            }
+            finally
+            {
+                f.Sim.NoBootloader = f.Sim.FlashFails = false;
+                f.Sim.Firmware = new Version(2, 1, 5);
+                Control.CheckForIllegalCrossThreadCalls = false;
+            }
+            // The reader stays in its bootloader until the link goes; the Manager connects to it again.
+            Ui.Run(() => Registry.GetInstance().Disconnect());
             Assert.True(Ui.WaitFor(() => !f.Connected));
-            Assert.Equal(100, Ui.Run(() => Ui.Control<ProgressBar>(screen, "progressFirmware").Value));
+            f.Connect();
+            Ui.Click(screen, "btnRetrieveVersion_Click");
+            Assert.Equal("2.1.5", Text(screen, "txtFirmwareVersion"));
         }
 
         [Fact]

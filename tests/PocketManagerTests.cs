@@ -184,12 +184,14 @@ namespace Tests
             Assert.NotNull(Ui.DismissMessageBox());
 
             LoadFirmware(WriteIbf(f.Sim.HardwareVersion + 1, f.Sim.Firmware));
+            Assert.True(Ui.WaitFor(() => Text("txtHardwareRevision") == (f.Sim.HardwareVersion + 1).ToString()));
             Ui.Post(() => Ui.Call(form, "btnUploadFirmware_Click", null, EventArgs.Empty));
             Assert.StartsWith("This firmware may be incompatible", Ui.DismissMessageBox(DialogResult.No));
             Assert.True(Ui.Run(() => Ui.Control<Button>(form, "btnUploadFirmware").Enabled));
 
             // Older than the reader's 2.1.5: the question comes, and No uploads nothing.
             LoadFirmware(WriteIbf(f.Sim.HardwareVersion, new Version(2, 1, 4)));
+            Assert.True(Ui.WaitFor(() => Text("txtFirmwareRevision") == "2.1.4"));
             int uploads = f.Sim.FirmwareUploads;
             Ui.Post(() => Ui.Call(form, "btnUploadFirmware_Click", null, EventArgs.Empty));
             Assert.StartsWith("The firmware on the device is newer", Ui.DismissMessageBox(DialogResult.No));

@@ -97,6 +97,8 @@ namespace ReaderSimulator
         /// <summary>The firmware image the bootloader received, page number to 256 bytes.</summary>
         public readonly Dictionary<int, byte[]> FirmwarePages = new Dictionary<int, byte[]>();
         public int FirmwareUploads;
+        /// <summary>A reader with no bootloader ignores START_BOOTLOAD; one whose flash fails refuses every page.</summary>
+        public bool NoBootloader, FlashFails;
 
         public SimulatedReader(string name, string pin)
         {
@@ -229,7 +231,7 @@ namespace ReaderSimulator
             pending.RemoveRange(0, 259);
             byte chk = 0;
             for (int i = 0; i < 258; i++) chk ^= record[i];
-            if (chk != record[258])
+            if (chk != record[258] || FlashFails)
             {
                 SendRaw(BL_CHECKSUM_FAILED);
                 return true;
@@ -477,6 +479,7 @@ namespace ReaderSimulator
                 case 0x99: Status(cmd, true); Trigger(); break;
                 case 0x03: Status(cmd, p[0] <= 5); break;
                 case 0x30:
+                    if (NoBootloader) break;
                     bootloader = true;
                     SendRaw(BL_OK);
                     break;

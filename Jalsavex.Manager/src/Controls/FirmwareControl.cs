@@ -375,7 +375,7 @@ namespace Jalsavex.Manager.Controls
 			m_management.Write(new byte[]{48,0,0,48});
 		}
 
-		private void	WaitForOk	()
+		private bool	WaitForOk	()
 		{
 			//wait for device to respond
 			bool	isready				= false;
@@ -384,14 +384,17 @@ namespace Jalsavex.Manager.Controls
 			int		bytesread			= 0;
 			int		maxerrors			= 4;
 
-			// This returns after an OK or after four read/write exceptions, and it never throws.
-			// Synch therefore does not tell the caller whether the device answered.
+			// This returns after an OK or after four errors: a read or write that throws, or a read
+			// that gets nothing, as a page's missing reply counts in Go. It never throws, and it
+			// returns whether the device answered.
 			while(!isready && (count < maxerrors))
 			{
 				bytesread = 0;
 
 				try
 				{	bytesread = m_management.Read(buffer,1);
+					if(bytesread == 0)
+						count++;
 				}
 				catch(Exception)
 				{	count++;
@@ -417,12 +420,20 @@ namespace Jalsavex.Manager.Controls
 				}
 			}
 			m_management.Flush();
+			return isready;
 		}
 
-		private void	Synch ()
+		private bool	Synch ()
 		{
 			m_bootloaderdata.State = BootloaderState.Synchronizing;
-			WaitForOk();
+			return WaitForOk();
+		}
+
+		private void	SetProgress	(int progress)
+		{
+			// Go runs on a worker thread, and the bar bound to the progress may only change on
+			// the control's own thread.
+			Invoke(new MethodInvoker(delegate { m_bootloaderdata.Progress = progress; }));
 		}
 
 		public void		Go	()
@@ -499,16 +510,21 @@ namespace Jalsavex.Manager.Controls
 				//every pass represents one run through all pages
 				while (!done)
 				{	
-					Update();
+					Invoke(new MethodInvoker(Update));
 
 					//set default values
 					bootmode		= false;
 
 					//send synch command to device, wait for ack
-					Synch();
+					if(!Synch())
+					{
+						SetExitState();
+						m_management.LeaveBootloaderMode();
+						throw new Exception("The device did not answer.");
+					}
 
 					numerrors		= 0;
-					m_bootloaderdata.Progress = 0;
+					SetProgress(0);
 
 					//set defaults for new round
 					iPage			= 0;
@@ -529,13 +545,13 @@ namespace Jalsavex.Manager.Controls
 					//this is incremented after each successful run
 					//on error, iPage is decremented and retried
 					//max. retries are defined in maxerrors
-					while(iPage <= uppermost && numerrors < maxerrors)
+					while(iPage <= uppermost && numerrors < maxerrors && !bootmode)
 					{	
 						// Progress is the share of the range up to the highest dirty page, not of
 						// all pages. For example, iPage 3 with uppermost 12 gives 25. A range of
 						// one page (uppermost 0) always shows 0 until the pass ends and it is set
 						// to 100.
-						m_bootloaderdata.Progress = uppermost > 0 ? (int)((float)iPage/(float)uppermost * 100.0f) : 0;
+						SetProgress(uppermost > 0 ? (int)((float)iPage/(float)uppermost * 100.0f) : 0);
 
 						//skip if page is clean
 						if(!pages[iPage].Clean)
@@ -624,8 +640,8 @@ namespace Jalsavex.Manager.Controls
 									//starting to boot notify, do synch
 									case BOOT_NOTIFY:
 										// The device restarted its boot sequence mid-pass. The
-										// flag makes the outer loop run another full pass, with a
-										// fresh Synch, instead of finishing.
+										// flag ends this pass, and the outer loop runs another
+										// full pass, with a fresh Synch, instead of finishing.
 										SetEnterState();
 										bootmode = true;
 										break;
@@ -646,7 +662,9 @@ namespace Jalsavex.Manager.Controls
 					//throw exception
 					if(numerrors >= maxerrors)
 					{
-						m_bootloaderdata.Progress = 0;
+						SetProgress(0);
+						SetExitState();
+						m_management.LeaveBootloaderMode();
 						throw new Exception("Too many errors occured during update process");
 					}
 				
@@ -659,12 +677,16 @@ namespace Jalsavex.Manager.Controls
 						//write end address
 						m_management.Write(new byte[] {0xFF, 0xFF});
 						m_management.Flush();
-						m_bootloaderdata.Progress = 100;
+						SetProgress(100);
 					}
 					else
 						done = false;
 				
 				}
+			}
+			else
+			{
+				throw new Exception("Could not switch the device to bootloader mode.");
 			}
 
 			SetExitState();
@@ -716,14 +738,15 @@ namespace Jalsavex.Manager.Controls
 			}
 			catch (Exception ex)
 			{
-				new MessageForm(this, "Error: " + ex.Message).ShowDialog();
+				Invoke(new MethodInvoker(delegate { new MessageForm(this, "Error: " + ex.Message).ShowDialog(); }));
 			}
 			finally
 			{
 				// Controls are re-enabled even when the update fails, because Bootload is the only
-				// place that undoes the disable done in button1_Click.
+				// place that undoes the disable done in button1_Click. Bootload runs on a worker
+				// thread, so the button is changed on the control's own thread.
 				m_registry.EnableControls = true;
-				button1.Enabled = true;
+				Invoke(new MethodInvoker(delegate { button1.Enabled = true; }));
 			}
 		}
 
