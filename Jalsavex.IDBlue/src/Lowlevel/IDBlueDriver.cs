@@ -784,10 +784,10 @@ namespace Jalsavex.IDBlue.Lowlevel {
 
                     DateTime dt1     = DateTime.Now;
                     TimeSpan elapsedTimeSpan   = dt1.Subtract(dt0);
-                    // Only whole seconds and the millisecond part of the elapsed span are added,
-                    // so the timeout check works on spans of under one minute. With timeOut 3000
-                    // and 10 ms sleeps, the loop gives up after about 300 empty polls.
-                    int      elapsedMs = Convert.ToInt32(elapsedTimeSpan.Seconds*1000+elapsedTimeSpan.Milliseconds);
+                    // The whole elapsed span counts, so a timeout of a minute or more (a multi-block
+                    // write with a long OpTimeout) ends too. With timeOut 3000 and 10 ms sleeps, the
+                    // loop gives up after about 300 empty polls.
+                    int      elapsedMs = Convert.ToInt32(elapsedTimeSpan.TotalMilliseconds);
 
                     if (elapsedMs > timeOut) {
                         log.debug("IDBlueDriver::WaitForResponse() TIMEOUT");
