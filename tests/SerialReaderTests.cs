@@ -57,6 +57,11 @@ namespace Tests
         {
             f.Reader.BuzzerEnabled = false;
             Assert.False(f.Reader.BuzzerEnabled);
+            // The legacy buzzer commands read back what they set.
+            bool buzzer;
+            Assert.Equal(ErrorCode.Success, f.Reader.SetBuzzer(true));
+            Assert.Equal(ErrorCode.Success, f.Reader.GetBuzzer(out buzzer));
+            Assert.True(buzzer);
             f.Reader.ContinuousScanEnabled = true;
             Assert.True(f.Reader.ContinuousScanEnabled);
             f.Reader.ContinuousScanEnabled = false;

@@ -446,8 +446,7 @@ namespace ReaderSimulator
                     break;
                 case 0x2B: Reply(cmd, Session.DisconnectedMode); break;
                 case 0x2C: Session.Buzzer = p[0]; Status(cmd, true); break;
-                // GET_BUZZER answers 0 for enabled, as the library reads it.
-                case 0x2D: Reply(cmd, (byte)(Session.Buzzer != 0 ? 0 : 1)); break;
+                case 0x2D: Reply(cmd, Session.Buzzer); break;
                 case 0x40: Pin = Encoding.ASCII.GetString(p); Status(cmd, true); break;
                 case 0x41: Reply(cmd, Encoding.ASCII.GetBytes(Pin)); break;
                 case 0x42:

@@ -477,14 +477,14 @@ namespace Jalsavex.IDBlue.Lowlevel
         public static Response GetBuzzer(byte[] buffer)
         {   
             BoolResponse rp = new BoolResponse(buffer, CommandStatus.Ok, Definitions.CMD.GET_BUZZER);
-            // 1 means buzzer off, 0 means on.
+            // 0 means buzzer off, as SetBuzzer sends it.
             if (buffer[3] == 0)
             {
-                rp.data = true;
+                rp.data = false;
             }
             else
             {   
-                rp.data = false;
+                rp.data = true;
             }
             return rp;
         }

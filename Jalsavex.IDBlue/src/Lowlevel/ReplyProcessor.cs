@@ -397,11 +397,11 @@ namespace Jalsavex.IDBlue.Lowlevel
         {
             BoolResponse e = new BoolResponse(buffer, CommandStatus.Ok, Definitions.CMD.GET_BUZZER);
 
-            // A zero byte maps to true here, the opposite of GetConfig where zero means disabled.
+            // As in GetConfig and SetBuzzer, zero means disabled.
             if (buffer[dataIndex] == 0x00)
-                e.data = true;
-            else
                 e.data = false;
+            else
+                e.data = true;
 
             return e;
         }
