@@ -38,11 +38,15 @@ namespace Tests
         /// <summary>The middle of byte index's cell in the hex or the ASCII column.</summary>
         Point Cell(int index, bool ascii = false)
         {
-            int perLine = (int)Field("_bytesPerLine");
-            float x = ascii ? Field("_dataAsciiX") + (index % perLine + 0.5f) * Field("_charWidth")
-                : Field("_dataHexX") + (index % perLine + 0.5f) * Field("_dataHexXf") / perLine;
-            float y = Field("_topMargin") + (index / perLine + 0.5f) * Field("_charHeight");
-            return Point.Round(new PointF(x, y));
+            // Read on the control's thread, where a late resize from X relays it out.
+            return Ui.Run(() =>
+            {
+                int perLine = (int)Field("_bytesPerLine");
+                float x = ascii ? Field("_dataAsciiX") + (index % perLine + 0.5f) * Field("_charWidth")
+                    : Field("_dataHexX") + (index % perLine + 0.5f) * Field("_dataHexXf") / perLine;
+                float y = Field("_topMargin") + (index / perLine + 0.5f) * Field("_charHeight");
+                return Point.Round(new PointF(x, y));
+            });
         }
 
         void Mouse(string handler, Point p)
