@@ -38,7 +38,7 @@ namespace Tests
         /// <summary>The middle of byte index's cell in the hex or the ASCII column.</summary>
         Point Cell(int index, bool ascii = false)
         {
-            // Read on the control's thread, where a late resize from X relays it out.
+            // Read on the control's thread, which lays the cells out again when X resizes the window late.
             return Ui.Run(() =>
             {
                 int perLine = (int)Field("_bytesPerLine");
